@@ -1,0 +1,27 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Data.SqlClient;
+using System.Data.Sql;
+using Mimero.CMS;
+
+namespace Mimero.CMS
+{
+    public partial class admin_Info_InfoIndex : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            FVersion.Copyright();
+            show_content.InnerHtml = FInfo.InfoIndex();
+
+            if (Request["create"] != null)
+            {
+                FHtml.HtmlAll("InfoIndex.aspx");
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Mimero.Install
+{
+    public partial class _Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,17 @@
+namespace Mimero.Blog
+{
+    public partial class admin_Diary_DiaryModify
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl pLocation;
+        protected global::System.Web.UI.HtmlControls.HtmlTableCell sCategoryID;
+        protected global::System.Web.UI.WebControls.TextBox Title;
+        protected global::System.Web.UI.WebControls.RequiredFieldValidator RequiredFieldValidator1;
+        protected global::System.Web.UI.WebControls.FileUpload FileUpload1;
+        protected global::System.Web.UI.WebControls.Label OldDiaryPic;
+        protected global::FredCK.FCKeditorV2.FCKeditor Content;
+        protected global::System.Web.UI.WebControls.TextBox KeyTag;
+        protected global::System.Web.UI.WebControls.Button Button1;
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
