@@ -204,7 +204,7 @@ namespace Mimero.CMS
             {
                 string section = "";
                 string tmpReturnStr = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 12)).Trim();
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 13)).Trim();
                 string[] sectionArray = section.Split(',');
                 int listnum = FFunction.ExportNumber(sectionArray[0], 5);
                 int titlelen = 0;
@@ -304,7 +304,7 @@ namespace Mimero.CMS
                 string aboutcolumn = GetAColumnID();
                 string section = "";
                 string tmpReturnStr = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 13)).Trim();
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 14)).Trim();
                 string[] sectionArray = section.Split(',');
                 int listnum = FFunction.ExportNumber(sectionArray[0], 4);
                 int titlelen = 0;
@@ -369,7 +369,7 @@ namespace Mimero.CMS
             try
             {
                 string section = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 14)).Trim();
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 15)).Trim();
                 string[] sectionarray = section.Split(',');
                 string[] arrsel = sectionarray[0].ToString().Split('|');
                 string replacestr = sectionarray[1].ToString();
@@ -424,7 +424,7 @@ namespace Mimero.CMS
                 int ColumnID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ParentID] from [Mimero_Column] where [ColumnID]=" + mColumnID, null);
                 string section = "";
                 string tmpReturnStr = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 14)).Trim();
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 15)).Trim();
                 if (section.Length > 0)
                 {
                     string[] sectionArray = section.Split(',');
@@ -589,7 +589,7 @@ namespace Mimero.CMS
             {
                 string section = "";
                 string tmpReturnStr = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 12)).Trim();
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 13)).Trim();
                 string[] sectionArray = section.Split(',');
                 int listnum = Convert.ToInt32(sectionArray[0].ToString());
                 int titlelen = 0;
@@ -636,7 +636,7 @@ namespace Mimero.CMS
             try
             {
                 string section = "";
-                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 12));
+                section = TagStr.Substring(TagStr.IndexOf("(") + 1, (TagStr.IndexOf(")") - 13));
                 string[] sectionArray = section.Split(',');
                 int listnum = Convert.ToInt32(sectionArray[0].ToString());
                 returnInt = ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Info] WHERE [IsAudit]=1 and [ColumnID]=" + mColumnID, null) + listnum - 1) / listnum;

@@ -12,9 +12,9 @@ public partial class admin_mainQuit : System.Web.UI.Page
 {
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (Request.Cookies["Admin"] != null)
+        if (Request.Cookies["Member"] != null)
         {
-            Response.Cookies["Admin"].Expires = DateTime.Now.AddDays(-0);
+            Response.Cookies["Member"].Expires = DateTime.Now.AddDays(-0);
         }
 
         if (Request.Cookies["SecurityID"] != null)

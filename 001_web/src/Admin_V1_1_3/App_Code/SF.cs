@@ -9,7 +9,7 @@ using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using System.Xml;
 
-namespace Mimero.CMS
+namespace Mimero
 {
     public class FProgressBar
     {
@@ -173,7 +173,7 @@ namespace Mimero.CMS
             try
             {
                 XmlDocument xmldoc = new XmlDocument();
-                xmldoc.Load(HttpContext.Current.Server.MapPath("/mimero.config"));
+                xmldoc.Load(HttpContext.Current.Server.MapPath("/Mimero.config"));
                 returnStr = xmldoc.SelectSingleNode("BaseConfig").SelectSingleNode(nodeName).InnerText;
             }
             catch (Exception ex)
@@ -186,6 +186,10 @@ namespace Mimero.CMS
 
     }
 
+}
+
+namespace Mimero.CMS
+{
     public class FSystem
     {
         public static int LoginFailNum(string mEmail)

@@ -25,7 +25,7 @@ namespace Mimero.CMS
             }
             if (Request["PwdID"] != null)
             {
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update  [Mimero_Admin] set [AdminPwd]='" + FFunction.MD5("123456") + "'  where [AdminID]=" + Convert.ToInt32(Request["PwdID"].ToString()), null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update  [Mimero_Admin] set [Password]='" + FFunction.MD5("123456") + "'  where [AdminID]=" + Convert.ToInt32(Request["PwdID"].ToString()), null);
                 Response.Write("<script language='javascript'>alert('所操作帐号密码初始化为\"123456\"成功！');window.location.href='AdminShow.aspx';</script>");
             }
         }
