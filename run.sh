@@ -101,7 +101,9 @@ serve() {
     fi
 
     rm -f "$RUN/fastcgi.sock"
-    fastcgi-mono-server4 /applications="/:$SITE" /socket="unix:$RUN/fastcgi.sock" \
+    # Mono unloads the application in the middle of the request that changes Web.config (the installer's
+    # check writes it), so its file watcher is off: run.sh refreshes bin/ before it starts the server.
+    MONO_MANAGED_WATCHER=disabled fastcgi-mono-server4 /applications="/:$SITE" /socket="unix:$RUN/fastcgi.sock" \
         /logfile="$RUN/fastcgi.log" /loglevels=Standard >"$RUN/fastcgi.out" 2>&1 &
     PIDS+=($!)
 

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Mimero.CMS.admin_Info_InfoIndex" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>信息管理</title>
+<script type="text/javascript" src="/admin/js/common.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+<div class="t_header"><strong>信息管理</strong>&nbsp;&nbsp;<a href="?create=1">生成全站静态页面</a></div>
+<table width="100%">
+<tr><td id="show_content" runat="server"></td></tr>
+</table>
+</form>
+</body>
+</html>

@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Mimero.CMS.admin_Info_TemplateAdd" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>添加模板</title>
+<script type="text/javascript" src="/admin/js/common.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+<div class="t_header"><strong>添加模板</strong>&nbsp;&nbsp;<a href="TemplateShow.aspx">返回模板列表</a></div>
+<table width="100%" cellspacing="1" cellpadding="3">
+<tr><td align="right">模板名称：</td><td><asp:TextBox ID="TemplateName" runat="server" /><asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="TemplateName" Display="Dynamic" ErrorMessage="请输入模板名称" /><asp:Label ID="Label1" runat="server" ForeColor="Red" /></td></tr>
+<tr><td align="right">模板内容：</td><td><asp:TextBox ID="TemplateContent" runat="server" TextMode="MultiLine" Rows="20" Width="98%" /></td></tr>
+<tr><td align="right">&nbsp;</td><td><asp:Button ID="Button1" runat="server" Text="保 存" OnClick="Button1_Click" /></td></tr>
+</table>
+</form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ Application Inherits="Mimero.Blog.global_asax" %>

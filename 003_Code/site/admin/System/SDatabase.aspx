@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Mimero.Blog.admin_System_SDatabase" %>
+<!DOCTYPE html>
+<html>
+<head id="Head1" runat="server">
+<meta http-equiv="Content-Type" content="text/html; charset=utf-8" />
+<title>数据中心</title>
+<script type="text/javascript" src="/admin/js/common.js"></script>
+</head>
+<body>
+<form id="form1" runat="server">
+<div class="t_header"><strong>数据中心</strong>&nbsp;&nbsp;<a href="?backup=1">创建数据库备份</a></div>
+<table width="100%">
+<tr><td id="show_content" runat="server"></td></tr>
+</table>
+</form>
+</body>
+</html>
