@@ -1,0 +1,190 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Mimero.Tests;
+
+/// <summary>A site started the way a user starts it, through run.sh, on free ports and in folders of its own.</summary>
+public abstract class SiteFixture : IAsyncLifetime
+{
+    readonly string part;
+    readonly StringBuilder output = new StringBuilder();
+    Process process;
+
+    protected SiteFixture(string part)
+    {
+        this.part = part;
+        string dir = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "run.sh"))) dir = Path.GetDirectoryName(dir);
+        Root = dir;
+        Folder = Path.Combine(Root, "build", "tests", part + "-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+    }
+
+    public string Root { get; }
+    public string Folder { get; }
+    public string SiteDir => Path.Combine(Folder, "site");
+    public int SqlPort { get; private set; }
+    public Uri Address { get; private set; }
+
+    public virtual async Task InitializeAsync()
+    {
+        int httpPort = FreePort();
+        SqlPort = FreePort();
+        var start = new ProcessStartInfo("bash", new[] { Path.Combine(Root, "run.sh"), part })
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        start.Environment["MIMERO_HTTP_PORT"] = httpPort.ToString();
+        start.Environment["MIMERO_SITE_DIR"] = SiteDir;
+        start.Environment["MIMERO_RUN_DIR"] = Path.Combine(Folder, "run");
+        start.Environment["MIMERO_SQL_PORT"] = SqlPort.ToString();
+        start.Environment["MIMERO_SQL_DATA"] = Path.Combine(Folder, "data");
+        process = Process.Start(start);
+        process.OutputDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
+        process.ErrorDataReceived += (_, e) => { lock (output) output.AppendLine(e.Data); };
+        process.BeginOutputReadLine();
+        process.BeginErrorReadLine();
+        string address = $"http://127.0.0.1:{httpPort}/";
+        for (var waited = Stopwatch.StartNew(); ; await Task.Delay(250))
+        {
+            lock (output)
+            {
+                if (output.ToString().Contains(address)) break;
+            }
+            if (process.HasExited || waited.Elapsed > TimeSpan.FromMinutes(5))
+                throw new InvalidOperationException($"run.sh {part} did not start:\n{output}");
+        }
+        Address = new Uri(address);
+    }
+
+    public Task DisposeAsync()
+    {
+        if (process != null && !process.HasExited) process.Kill(entireProcessTree: true);
+        process?.WaitForExit(10000);
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+        return Task.CompletedTask;
+    }
+
+    public Browser NewBrowser() => new Browser(Address);
+
+    public string SiteFile(string path) => Path.Combine(SiteDir, path.TrimStart('/'));
+
+    static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+}
+
+/// <summary>What the browser got back: the final address after redirects and the page.</summary>
+public record Page(HttpStatusCode Status, Uri Url, string Html, string ContentType, byte[] Body)
+{
+    /// <summary>The texts of the alert() calls the page runs, as the user reads them.</summary>
+    public List<string> Alerts => Regex.Matches(Html, @"alert\((['""])(.*?)\1\)", RegexOptions.Singleline).Select(m => Regex.Unescape(m.Groups[2].Value)).ToList();
+
+    public string Text(string id) => WebUtility.HtmlDecode(Regex.Match(Html, $"id=\"{id}\"[^>]*>([^<]*)<").Groups[1].Value);
+
+    public string Value(string name) => Browser.FormFields(Html).Where(f => f.Name == name).Select(f => f.Value).FirstOrDefault();
+
+    public List<string> Matches(string pattern) => Regex.Matches(Html, pattern).Select(m => m.Groups[1].Value).ToList();
+}
+
+/// <summary>A browser: keeps cookies, follows redirects, posts forms back with their hidden state and the button's name.</summary>
+public class Browser
+{
+    readonly HttpClient client;
+
+    public Browser(Uri address)
+    {
+        Cookies = new CookieContainer();
+        client = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = true })
+        {
+            BaseAddress = address,
+            Timeout = TimeSpan.FromMinutes(3),
+        };
+    }
+
+    public CookieContainer Cookies { get; }
+
+    public HttpRequestHeaders Headers => client.DefaultRequestHeaders;
+
+    public string Cookie(string name) => Cookies.GetCookies(client.BaseAddress)[name]?.Value;
+
+    public async Task<Page> Get(string path) => await Read(await client.GetAsync(path));
+
+    /// <summary>Opens the page, fills the form as given (null removes a field) and clicks the button.</summary>
+    public async Task<Page> Submit(string path, (string Name, string Value)[] fields, string button = "Button1", (string Name, string File, byte[] Data)[] files = null)
+    {
+        Page form = await Get(path);
+        var values = FormFields(form.Html).Where(f => !fields.Any(g => g.Name == f.Name)).ToList();
+        values.AddRange(fields.Where(f => f.Value != null));
+        if (button != null) values.Add((button, "submit"));
+        return await Post(path, values, files);
+    }
+
+    /// <summary>Posts fields as a form of another page (or a script) would.</summary>
+    public async Task<Page> Post(string path, IEnumerable<(string Name, string Value)> values, (string Name, string File, byte[] Data)[] files = null)
+    {
+        HttpContent content;
+        if (files == null)
+        {
+            content = new FormUrlEncodedContent(values.Select(v => new KeyValuePair<string, string>(v.Name, v.Value)));
+        }
+        else
+        {
+            var multipart = new MultipartFormDataContent();
+            foreach (var v in values) multipart.Add(new StringContent(v.Value), v.Name);
+            foreach (var f in files) multipart.Add(new ByteArrayContent(f.Data), f.Name, f.File);
+            content = multipart;
+        }
+        return await Read(await client.PostAsync(path, content));
+    }
+
+    static async Task<Page> Read(HttpResponseMessage response)
+    {
+        byte[] body = await response.Content.ReadAsByteArrayAsync();
+        return new Page(response.StatusCode, response.RequestMessage.RequestUri, Encoding.UTF8.GetString(body),
+            response.Content.Headers.ContentType?.MediaType, body);
+    }
+
+    /// <summary>The fields a browser sends for the page's form: inputs, checked boxes, text areas and selected options.</summary>
+    public static List<(string Name, string Value)> FormFields(string html)
+    {
+        var fields = new List<(string, string)>();
+        foreach (Match input in Regex.Matches(html, @"<input\b([^>]*)>", RegexOptions.IgnoreCase))
+        {
+            var a = Attributes(input.Groups[1].Value);
+            string type = a.GetValueOrDefault("type", "text").ToLowerInvariant();
+            if (!a.ContainsKey("name") || type is "submit" or "button" or "file" or "image") continue;
+            if ((type is "checkbox" or "radio") && !a.ContainsKey("checked")) continue;
+            fields.Add((a["name"], a.GetValueOrDefault("value", type is "checkbox" or "radio" ? "on" : "")));
+        }
+        foreach (Match area in Regex.Matches(html, @"<textarea\b([^>]*)>(.*?)</textarea>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+        {
+            var a = Attributes(area.Groups[1].Value);
+            if (a.ContainsKey("name")) fields.Add((a["name"], WebUtility.HtmlDecode(area.Groups[2].Value.StartsWith("\r\n") ? area.Groups[2].Value.Substring(2) : area.Groups[2].Value.TrimStart('\n'))));
+        }
+        foreach (Match select in Regex.Matches(html, @"<select\b([^>]*)>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
+        {
+            var a = Attributes(select.Groups[1].Value);
+            var options = Regex.Matches(select.Groups[2].Value, @"<option\b([^>]*)>", RegexOptions.IgnoreCase).Select(o => Attributes(o.Groups[1].Value)).ToList();
+            var chosen = options.FirstOrDefault(o => o.ContainsKey("selected")) ?? options.FirstOrDefault();
+            if (a.ContainsKey("name") && chosen != null) fields.Add((a["name"], chosen.GetValueOrDefault("value", "")));
+        }
+        return fields;
+    }
+
+    static Dictionary<string, string> Attributes(string tag) =>
+        Regex.Matches(tag, @"([\w:-]+)(?:\s*=\s*(?:""([^""]*)""|'([^']*)'|([^\s>]+)))?")
+            .GroupBy(m => m.Groups[1].Value.ToLowerInvariant())
+            .ToDictionary(g => g.Key, g => WebUtility.HtmlDecode(g.First().Groups[2].Success ? g.First().Groups[2].Value : g.First().Groups[3].Success ? g.First().Groups[3].Value : g.First().Groups[4].Value));
+}
