@@ -28,21 +28,17 @@ public class BlogSite : SiteFixture
     public (string, string)[] Database(string password) =>
         new[] { ("SqlName", "MimeroBlog"), ("SqlUsername", "sa"), ("SqlPassword", password), ("SqlIP", $"127.0.0.1,{SqlPort}") };
 
-    public async Task<Browser> SignIn(string email = Email, string password = Password)
-    {
-        Browser b = NewBrowser();
-        Page p = await b.Submit("/admin/Default.aspx", new[] { ("Email", email), ("Password", password) });
-        Assert.Contains("/admin/main.aspx?ID=", p.Url.PathAndQuery);
-        return b;
-    }
+    public Task<Browser> SignIn() => SignIn(Email, Password);
 
-    public async Task AddCategory(Browser b, string name, string dir)
+    /// <summary>Adds a category through CategoryAdd and returns its id as CategoryShow lists it.</summary>
+    public async Task<int> AddCategory(Browser b, string name, string dir)
     {
         Page p = await b.Submit("/admin/Diary/CategoryAdd.aspx", new[] { ("CategoryName", name), ("CategoryDir", dir) });
         Assert.Contains(p.Alerts, a => a.Contains("添加分类"));
+        return CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), name);
     }
 
-    public static int CategoryId(Page show, string name) =>
+    static int CategoryId(Page show, string name) =>
         int.Parse(Regex.Match(show.Html, Regex.Escape(name) + @"</td>[\s\S]*?CategoryModify\.aspx\?CategoryID=(\d+)").Groups[1].Value);
 
     public async Task<int> AddDiary(Browser b, int category, string title, string content = "<p>正文</p>", string tags = "", (string, string, byte[])[] files = null)
@@ -112,11 +108,7 @@ public class BlogInstallTests : IClassFixture<FreshBlogSite>
 public class BlogTests : IClassFixture<BlogSite>
 {
     readonly BlogSite site;
-    static int counter;
-
     public BlogTests(BlogSite site) => this.site = site;
-
-    static string Unique() => DateTime.Now.ToString("HHmmss") + Interlocked.Increment(ref counter);
 
     [Fact]
     public async Task SignIn_AgainstTheMemberTables_WithItsRefusals_AndTheEmailRemembered()
@@ -161,26 +153,18 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task SessionChecks_AnswerTheirCodes()
     {
         Browser b = await site.SignIn();
-        string main = "http://127.0.0.1/admin/main.aspx?ID=" + b.Cookie("SecurityID");
-        Assert.Equal("", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
-        Assert.Equal("", (await b.Get("/admin/SecurityUpdate.aspx?id=1")).Html.Trim());
-        Assert.Equal("", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString(main))).Html.Trim());
-        Assert.Equal("30001", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString("http://127.0.0.1/admin/main.aspx?ID=" + new string('0', 32)))).Html.Trim());
-        await site.SignIn();
-        Assert.Equal("20003", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
-        Assert.Equal("30002", (await site.NewBrowser().Get("/admin/SecurityURL.aspx?id=1&sUrl=x")).Html.Trim());
+        await site.CheckSessionCodes(b, () => site.SignIn());
     }
 
     [Fact]
     public async Task Categories_AddRefuseDuplicates_ModifyAndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
-        await site.AddCategory(b, "随笔" + n, "notes" + n);
+        string n = SiteFixture.Unique();
+        int id = await site.AddCategory(b, "随笔" + n, "notes" + n);
         Assert.Equal("分类名称已经存在", (await b.Submit("/admin/Diary/CategoryAdd.aspx", new[] { ("CategoryName", "随笔" + n), ("CategoryDir", "other" + n) })).Text("Label1"));
         Assert.Equal("目录已经存在", (await b.Submit("/admin/Diary/CategoryAdd.aspx", new[] { ("CategoryName", "其他" + n), ("CategoryDir", "notes" + n) })).Text("Label1"));
 
-        int id = BlogSite.CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), "随笔" + n);
         Assert.Equal("随笔" + n, (await b.Get($"/admin/Diary/CategoryModify.aspx?CategoryID={id}")).Value("CategoryName"));
         Assert.Equal("目录已经存在", (await b.Submit($"/admin/Diary/CategoryModify.aspx?CategoryID={id}", new[] { ("CategoryDir", "default") })).Text("Label1"));
         Page p = await b.Submit($"/admin/Diary/CategoryModify.aspx?CategoryID={id}", new[] { ("CategoryName", "杂记" + n), ("CategoryDir", "misc/" + n) });
@@ -196,9 +180,8 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task Diaries_AddWithPicture_Top_Modify_AndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
-        await site.AddCategory(b, "日常" + n, "daily" + n);
-        int category = BlogSite.CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), "日常" + n);
+        string n = SiteFixture.Unique();
+        int category = await site.AddCategory(b, "日常" + n, "daily" + n);
         Assert.Contains((await b.Submit("/admin/Diary/DiaryAdd.aspx", new[] { ("CategoryID", "0"), ("Title", "无分类") })).Alerts, a => a.Contains("请先增加日志分类"));
 
         int first = await site.AddDiary(b, category, "今天" + n, "<p>晴<b>天</b></p>", files: new[] { ("FileUpload1", "sun.png", new byte[] { 0x89, 0x50, 0x4E, 0x47 }) });
@@ -234,9 +217,8 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task Diaries_AreListedAcrossPages()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
-        await site.AddCategory(b, "长篇" + n, "long" + n);
-        int category = BlogSite.CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), "长篇" + n);
+        string n = SiteFixture.Unique();
+        int category = await site.AddCategory(b, "长篇" + n, "long" + n);
         for (int i = 1; i <= 16; i++)
             await site.AddDiary(b, category, $"长篇{i:D2}-" + n);
 
@@ -252,7 +234,7 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task SinglePages_AddModifyDelete_WrittenAtTheirFolderAndFile()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         Assert.Equal("文件名称错误", (await b.Submit("/admin/Diary/PageAdd.aspx", new[] { ("Title", "关于"), ("Content", "<p>我</p>"), ("HtmlDir", "about" + n), ("HtmlFile", "index.html") })).Text("Label1"));
         Page p = await b.Submit("/admin/Diary/PageAdd.aspx", new[] { ("Title", "关于" + n), ("Content", "<p>关于我</p>"), ("HtmlDir", "about" + n), ("HtmlFile", "index.htm") });
         Assert.Contains(p.Alerts, a => a.Contains("单页添加"));
@@ -272,9 +254,8 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task Comments_PostedFromTheDiaryPage_ShownListedAndDeleted_WithCounters()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
-        await site.AddCategory(b, "评论" + n, "talk" + n);
-        int diary = await site.AddDiary(b, BlogSite.CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), "评论" + n), "话题" + n);
+        string n = SiteFixture.Unique();
+        int diary = await site.AddDiary(b, await site.AddCategory(b, "评论" + n, "talk" + n), "话题" + n);
         string url = BlogSite.Diaries(await b.Get("/admin/Diary/DiaryShow.aspx")).First(d => d.Id == diary).Url;
 
         Browser visitor = site.NewBrowser();
@@ -311,7 +292,7 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task Templates_ListAddOnlyHtml_ModifyAndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         Assert.Equal("模板名称错误", (await b.Submit("/admin/Diary/TemplateAdd.aspx", new[] { ("TemplateName", $"t{n}.htm"), ("TemplateContent", "x") })).Text("Label1"));
         Assert.Contains((await b.Submit("/admin/Diary/TemplateAdd.aspx", new[] { ("TemplateName", $"t{n}.html"), ("TemplateContent", "<b>{blog:name}</b>") })).Alerts, a => a.Contains("模板添加成功"));
         Assert.Contains($">t{n}.html</a>", (await b.Get("/admin/Diary/TemplateShow.aspx")).Html);
@@ -329,14 +310,13 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task Settings_AreSaved_AndCreateRegeneratesEveryPage()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         string name = "博客" + n;
         Assert.Contains((await b.Submit("/admin/System/SConfig.aspx", new[] { ("BlogName", name), ("Keywords", "关键字"), ("Description", "描述") })).Alerts, a => a.Contains("系统设置更新成功"));
         Assert.Contains($"<BlogName>{name}</BlogName>", File.ReadAllText(site.SiteFile("/xml/Config.xml")));
         Assert.Contains($"<h1>{name}</h1>", (await b.Get("/index.htm")).Html);
 
-        await site.AddCategory(b, "重建" + n, "again" + n);
-        int category = BlogSite.CategoryId(await b.Get("/admin/Diary/CategoryShow.aspx"), "重建" + n);
+        int category = await site.AddCategory(b, "重建" + n, "again" + n);
         for (int i = 1; i <= 6; i++)
             await site.AddDiary(b, category, $"重建{i}-" + n, tags: "重建" + n);
         await b.Submit("/admin/Diary/PageAdd.aspx", new[] { ("Title", "留言" + n), ("Content", "<p>留言</p>"), ("HtmlDir", "guest" + n), ("HtmlFile", "index.htm") });
@@ -363,14 +343,7 @@ public class BlogTests : IClassFixture<BlogSite>
     public async Task DatabaseBackups_CreateOncePerDay_ListDownloadAndDelete()
     {
         Browser b = await site.SignIn();
-        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("创建数据库备份\"操作成功"));
-        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("已经存在有相同日期的备份"));
-        Page show = await b.Get("/admin/System/SDatabase.aspx");
-        string path = show.Matches(@"filePath=([^']+)'").Single();
-        Assert.Equal("SQLite format 3", System.Text.Encoding.ASCII.GetString((await b.Get("/common/load.aspx?filePath=" + path)).Body, 0, 15));
-        await b.Get("/admin/System/SDatabase.aspx?delID=" + show.Matches(@"delID=(\d+)").Single());
-        Assert.Empty((await b.Get("/admin/System/SDatabase.aspx")).Matches(@"filePath=([^']+)'"));
-        Assert.False(File.Exists(site.SiteFile(path)));
+        await site.CheckDatabaseBackups(b);
     }
 
     [Fact]

@@ -7,13 +7,7 @@ public class CmsSite : SiteFixture
 {
     public CmsSite() : base("cms") { }
 
-    public async Task<Browser> SignIn(string email = "admin@example.com", string password = "123456")
-    {
-        Browser b = NewBrowser();
-        Page p = await b.Submit("/admin/Default.aspx", new[] { ("Email", email), ("Password", password) });
-        Assert.Contains("/admin/main.aspx?ID=", p.Url.PathAndQuery);
-        return b;
-    }
+    public Task<Browser> SignIn() => SignIn("admin@example.com", "123456");
 
     public async Task AddAccount(Browser admin, string email, string password)
     {
@@ -56,11 +50,7 @@ public class CmsSite : SiteFixture
 public class CmsTests : IClassFixture<CmsSite>
 {
     readonly CmsSite site;
-    static int counter;
-
     public CmsTests(CmsSite site) => this.site = site;
-
-    static string Unique() => DateTime.Now.ToString("HHmmss") + Interlocked.Increment(ref counter);
 
     [Fact]
     public async Task SignIn_FirstAccountReachesTheFrame_WrongInputIsNamed_EmailRemembered()
@@ -79,7 +69,7 @@ public class CmsTests : IClassFixture<CmsSite>
     [Fact]
     public async Task SignIn_MoreThanFiveFailuresAreRefused_EvenWithTheRightPassword()
     {
-        string email = $"lock{Unique()}@example.com";
+        string email = $"lock{SiteFixture.Unique()}@example.com";
         await site.AddAccount(await site.SignIn(), email, "abcdef");
         Browser b = site.NewBrowser();
         for (int i = 0; i < 6; i++)
@@ -105,7 +95,7 @@ public class CmsTests : IClassFixture<CmsSite>
     [Fact]
     public async Task ChangePassword_RefusesAWrongOldOne_ThenSignOutEndsTheSession()
     {
-        string email = $"pwd{Unique()}@example.com";
+        string email = $"pwd{SiteFixture.Unique()}@example.com";
         await site.AddAccount(await site.SignIn(), email, "abcdef");
         Browser b = await site.SignIn(email, "abcdef");
         Page p = await b.Submit("/admin/mainModifyPwd.aspx", new[] { ("oldPassword", "not-it"), ("Password1", "654321"), ("Password2", "654321") });
@@ -123,28 +113,17 @@ public class CmsTests : IClassFixture<CmsSite>
     [Fact]
     public async Task SessionChecks_AnswerTheirCodes()
     {
-        string email = $"online{Unique()}@example.com";
+        string email = $"online{SiteFixture.Unique()}@example.com";
         await site.AddAccount(await site.SignIn(), email, "abcdef");
         Browser b = await site.SignIn(email, "abcdef");
-        string main = "http://127.0.0.1/admin/main.aspx?ID=" + b.Cookie("SecurityID");
-        Assert.Equal("", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
-        Assert.Equal("", (await b.Get("/admin/SecurityUpdate.aspx?id=1")).Html.Trim());
-        Assert.Equal("", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString(main))).Html.Trim());
-        Assert.Equal("30001", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString("http://127.0.0.1/admin/main.aspx?ID=" + new string('0', 32)))).Html.Trim());
-        Assert.Contains("此网页不能在这里打开", (await b.Get("/admin/SecurityOnlines.aspx")).Html);
-
-        await site.SignIn(email, "abcdef");
-        Assert.Equal("20003", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
-        Browser stranger = site.NewBrowser();
-        Assert.Equal("20001", (await stranger.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
-        Assert.Equal("30002", (await stranger.Get("/admin/SecurityURL.aspx?id=1&sUrl=x")).Html.Trim());
+        await site.CheckSessionCodes(b, () => site.SignIn(email, "abcdef"));
     }
 
     [Fact]
     public async Task Columns_AddModifyMoveAndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int first = await site.AddColumn(b, "甲" + n, "a" + n);
         int child = await site.AddColumn(b, "甲子" + n, "child", first);
         int second = await site.AddColumn(b, "乙" + n, "b" + n);
@@ -177,7 +156,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task Articles_AddWithPicture_Recommend_Modify_AndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int column = await site.AddColumn(b, "新闻" + n, "news" + n);
         await site.AddArticle(b, column, "It's 第一篇" + n, files: new[] { ("FileUpload1", "photo.gif", new byte[] { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61 }) });
         await site.AddArticle(b, column, "第二篇" + n);
@@ -216,7 +195,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task Articles_AreListedAcrossPages_InTheAdminAndOnTheColumnPages()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int column = await site.AddColumn(b, "分页" + n, "pages" + n);
         for (int i = 1; i <= 16; i++)
             await site.AddArticle(b, column, $"分页文章{i:D2}-" + n);
@@ -240,7 +219,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task SinglePage_IsSavedAndWrittenAsTheColumnsPage()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int column = await site.AddColumn(b, "关于" + n, "about" + n, type: 3);
         Page p = await b.Submit($"/admin/Info/InfoPage.aspx?ColumnID={column}", new[] { ("Content", "<p>初稿</p>") });
         Assert.Contains(p.Alerts, a => a.Contains("单页更新成功"));
@@ -257,7 +236,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task RegenerateAll_WritesTheIndexColumnListsAndArticles_WithEveryTagFilled()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int column = await site.AddColumn(b, "全站" + n, "all" + n);
         await site.AddArticle(b, column, "全站甲" + n, keywords: "全站" + n);
         await site.AddArticle(b, column, "全站乙" + n, keywords: "全站" + n);
@@ -287,7 +266,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task Templates_ListAddModifyCopyAndDelete()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         Page p = await b.Submit("/admin/Info/TemplateAdd.aspx", new[] { ("TemplateName", $"t{n}.txt"), ("TemplateContent", "x") });
         Assert.Equal("模板名称错误", p.Text("Label1"));
         p = await b.Submit("/admin/Info/TemplateAdd.aspx", new[] { ("TemplateName", $"t{n}.html"), ("TemplateContent", "<b>{site:name}</b>") });
@@ -331,7 +310,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task AdminAccounts_AddRefuseDuplicate_ResetPassword_AndDelete()
     {
         Browser admin = await site.SignIn();
-        string email = $"editor{Unique()}@example.com";
+        string email = $"editor{SiteFixture.Unique()}@example.com";
         await site.AddAccount(admin, email, "abcdef");
         Page p = await admin.Submit("/admin/System/AdminAdd.aspx", new[] { ("Email", email.ToUpperInvariant()), ("Password1", "abcdef"), ("Password2", "abcdef") });
         Assert.Equal("登录邮箱已经存在，你重新输入!", p.Text("Label1"));
@@ -353,7 +332,7 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task SiteSettings_AreSavedAndTheIndexRewritten()
     {
         Browser b = await site.SignIn();
-        string name = "站点" + Unique();
+        string name = "站点" + SiteFixture.Unique();
         await site.AddColumn(b, "设置" + name, "set" + name.Substring(2)); // the index lists the articles of the columns there are
         Page p = await b.Submit("/admin/System/SConfig.aspx", new[] { ("SiteName", name), ("SiteKey", "关键字"), ("SiteDes", "站点描述"), ("IsAuto", "IsAuto1"), ("FileSuffix", ".html"), ("IndexTemplate", "/Template/index.html") });
         Assert.Contains(p.Alerts, a => a.Contains("网站设置更新成功"));
@@ -369,24 +348,14 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task DatabaseBackups_CreateOncePerDay_ListDownloadAndDelete()
     {
         Browser b = await site.SignIn();
-        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("创建数据库备份\"操作成功"));
-        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("已经存在有相同日期的备份"));
-
-        Page show = await b.Get("/admin/System/SDatabase.aspx");
-        string path = show.Matches(@"filePath=([^']+)'").Single();
-        Page file = await b.Get("/common/load.aspx?filePath=" + path);
-        Assert.Equal("SQLite format 3", System.Text.Encoding.ASCII.GetString(file.Body, 0, 15));
-
-        await b.Get("/admin/System/SDatabase.aspx?delID=" + show.Matches(@"delID=(\d+)").Single());
-        Assert.Empty((await b.Get("/admin/System/SDatabase.aspx")).Matches(@"filePath=([^']+)'"));
-        Assert.False(File.Exists(site.SiteFile(path)));
+        await site.CheckDatabaseBackups(b);
     }
 
     [Fact]
     public async Task PublicPages_CountHits_AndRefreshAnIndexOlderThan100Minutes()
     {
         Browser b = await site.SignIn();
-        string n = Unique();
+        string n = SiteFixture.Unique();
         int column = await site.AddColumn(b, "点击" + n, "hits" + n);
         await site.AddArticle(b, column, "点击文章" + n);
         int id = CmsSite.Articles(await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}")).Single().Id;

@@ -73,7 +73,50 @@ public abstract class SiteFixture : IAsyncLifetime
 
     public Browser NewBrowser() => new Browser(Address);
 
+    /// <summary>Signs in on /admin/Default.aspx, which both sites have, and checks that it leads to the admin frame.</summary>
+    public async Task<Browser> SignIn(string email, string password)
+    {
+        Browser b = NewBrowser();
+        Page p = await b.Submit("/admin/Default.aspx", new[] { ("Email", email), ("Password", password) });
+        Assert.Contains("/admin/main.aspx?ID=", p.Url.PathAndQuery);
+        return b;
+    }
+
     public string SiteFile(string path) => Path.Combine(SiteDir, path.TrimStart('/'));
+
+    static int counter;
+
+    /// <summary>A suffix that keeps the names a test creates apart from those of the other tests.</summary>
+    public static string Unique() => DateTime.Now.ToString("HHmmss") + Interlocked.Increment(ref counter);
+
+    /// <summary>The session checks that the admin frame polls, the same pages and codes in both sites.</summary>
+    public async Task CheckSessionCodes(Browser b, Func<Task> signInElsewhere)
+    {
+        string main = "http://127.0.0.1/admin/main.aspx?ID=" + b.Cookie("SecurityID");
+        Assert.Equal("", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
+        Assert.Equal("", (await b.Get("/admin/SecurityUpdate.aspx?id=1")).Html.Trim());
+        Assert.Equal("", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString(main))).Html.Trim());
+        Assert.Equal("30001", (await b.Get("/admin/SecurityURL.aspx?id=1&sUrl=" + Uri.EscapeDataString("http://127.0.0.1/admin/main.aspx?ID=" + new string('0', 32)))).Html.Trim());
+        Assert.Contains("此网页不能在这里打开", (await b.Get("/admin/SecurityOnlines.aspx")).Html);
+        await signInElsewhere();
+        Assert.Equal("20003", (await b.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
+        Browser stranger = NewBrowser();
+        Assert.Equal("20001", (await stranger.Get("/admin/SecurityOnlines.aspx?id=1")).Html.Trim());
+        Assert.Equal("30002", (await stranger.Get("/admin/SecurityURL.aspx?id=1&sUrl=x")).Html.Trim());
+    }
+
+    /// <summary>The database backup job, the same pages in both sites: one backup a day, listed, downloaded and deleted.</summary>
+    public async Task CheckDatabaseBackups(Browser b)
+    {
+        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("创建数据库备份\"操作成功"));
+        Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("已经存在有相同日期的备份"));
+        Page show = await b.Get("/admin/System/SDatabase.aspx");
+        string path = show.Matches(@"filePath=([^']+)'").Single();
+        Assert.Equal("SQLite format 3", Encoding.ASCII.GetString((await b.Get("/common/load.aspx?filePath=" + path)).Body, 0, 15));
+        await b.Get("/admin/System/SDatabase.aspx?delID=" + show.Matches(@"delID=(\d+)").Single());
+        Assert.Empty((await b.Get("/admin/System/SDatabase.aspx")).Matches(@"filePath=([^']+)'"));
+        Assert.False(File.Exists(SiteFile(path)));
+    }
 
     static int FreePort()
     {
