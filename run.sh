@@ -60,11 +60,6 @@ layout() {
             fi
         else
             cp -r "$ROOT/003_Code/site/." "$ROOT/002_Install/site/." "$SITE/"
-            # the admin script and the progress page are the same in every part
-            mkdir -p "$SITE/admin/js" "$SITE/common"
-            cp "$ROOT/001_web/site/admin/js/common.js" "$SITE/admin/js/"
-            cp "$ROOT/001_web/site/common/ProgressBar.htm" "$SITE/common/"
-            cp "$ROOT/001_web/site/common/ProgressBar.htm" "$SITE/Install/"
             mkdir -p "$SITE/UploadFile/DiaryFile" "$SITE/UploadFile/DataBase"
         fi
     fi
