@@ -131,7 +131,8 @@ http {
         root $SITE;
         index index.html index.htm Default.aspx;
         location / { try_files \$uri \$uri/ @mono; }
-        location ~* (\.(aspx|ashx|asmx|axd|config)$|^/bin/) { try_files /nonexistent @mono; }
+        location ~* \.(aspx|ashx|asmx|axd|config)$ { try_files /nonexistent @mono; }
+        location ^~ /bin/ { return 404; }
         location @mono {
             include /etc/nginx/fastcgi_params;
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;

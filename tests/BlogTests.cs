@@ -318,7 +318,7 @@ public class BlogTests : IClassFixture<BlogSite>
 
         int category = await site.AddCategory(b, "重建" + n, "again" + n);
         for (int i = 1; i <= 6; i++)
-            await site.AddDiary(b, category, $"重建{i}-" + n, tags: "重建" + n);
+            await site.AddDiary(b, category, $"重建{i}-" + n, i < 6 ? "<p>正文</p>" : "<p><b>长</b>" + new string('文', 200) + "</p>", "重建" + n);
         await b.Submit("/admin/Diary/PageAdd.aspx", new[] { ("Title", "留言" + n), ("Content", "<p>留言</p>"), ("HtmlDir", "guest" + n), ("HtmlFile", "index.htm") });
         string diaryUrl = BlogSite.Diaries(await b.Get("/admin/Diary/DiaryShow.aspx")).First(d => d.Title == "重建1-" + n).Url;
         foreach (string file in new[] { "/index.htm", $"/again{n}/index.htm", $"/guest{n}/index.htm" })
@@ -329,6 +329,7 @@ public class BlogTests : IClassFixture<BlogSite>
         string index = (await b.Get("/index.htm")).Html;
         Assert.Contains("第1页/总", index);
         Assert.Contains("重建6-" + n, index);
+        Assert.Contains("<p>长" + new string('文', 179) + "</p>", index);
         Assert.True(File.Exists(site.SiteFile("/index_2.htm")));
         Assert.Contains("第1页/总2页", (await b.Get($"/again{n}/index.htm")).Html);
         Assert.Contains("<h1>留言" + n + "</h1>", (await b.Get($"/guest{n}/index.htm")).Html);

@@ -281,7 +281,7 @@ public class CmsTests : IClassFixture<CmsSite>
 
         Assert.Contains((await b.Get($"/admin/Info/TemplateShow.aspx?CopyFile=u{n}.shtml")).Alerts, a => a.Contains("模板复制成功"));
         Page show = await b.Get("/admin/Info/TemplateShow.aspx");
-        Assert.Contains($">Copy_u{n}.shtml</a>", show.Html);
+        Assert.Contains($">Copy_u{n}.shtml</a></td>\n<td class=\"t_row\">13 B</td>", show.Html); // a byte-order mark and 10 bytes
         Assert.Contains(">info.html</a>", show.Html);
         await b.Get($"/admin/Info/TemplateShow.aspx?delFile=Copy_u{n}.shtml");
         Assert.DoesNotContain($">Copy_u{n}.shtml</a>", (await b.Get("/admin/Info/TemplateShow.aspx")).Html);
