@@ -208,6 +208,7 @@ public class BlogTests : IClassFixture<BlogSite>
 
         await b.Get($"/admin/Diary/DiaryShow.aspx?delID={second}");
         Assert.DoesNotContain(BlogSite.Diaries(await b.Get("/admin/Diary/DiaryShow.aspx")), d => d.Id == second);
+        Assert.DoesNotContain("明天" + n, (await b.Get($"/daily{n}/index.htm")).Html);
         await b.Submit("/admin/Diary/DiaryShow.aspx", new[] { ("DiaryID", first.ToString()) });
         Assert.DoesNotContain(BlogSite.Diaries(await b.Get("/admin/Diary/DiaryShow.aspx")), d => d.Id == first || d.Id == second);
         Assert.False(File.Exists(site.SiteFile(url)));

@@ -308,6 +308,7 @@ namespace Mimero.Blog
                 while (objReader.Read())
                 {
                     FFunction.FileDelete(objReader["VisitURL"].ToString());
+                    FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Diary] where [DiaryID]=" + Convert.ToInt32(objReader["DiaryID"].ToString()), null);
                     FCreate.HtmlCategory(Convert.ToInt32(objReader["CategoryID"].ToString()));
                 }
                 objReader.Close();
