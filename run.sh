@@ -143,7 +143,7 @@ http {
 }
 EOF
     for _ in $(seq 1 100); do [ -S "$RUN/fastcgi.sock" ] && break; sleep 0.2; done
-    nginx -e "$RUN/nginx-error.log" -p "$RUN" -c "$RUN/nginx.conf" &
+    "$(command -v nginx || echo /usr/sbin/nginx)" -e "$RUN/nginx-error.log" -p "$RUN" -c "$RUN/nginx.conf" &
     PIDS+=($!)
     wait_for_port "$HTTP_PORT"
     echo "Mimero $NAME: http://127.0.0.1:$HTTP_PORT/ (site $SITE, logs $RUN)"
