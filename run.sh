@@ -31,7 +31,7 @@ build() {
     (
         flock 9
         for project in 003_Code/Mimero.Blog.csproj 002_Install/Mimero.Install.csproj stubs/SqlServer/SqlServer.csproj; do
-            dotnet build "$ROOT/$project" -c Release -nologo -v q -clp:ErrorsOnly
+            dotnet build "$ROOT/$project" -c Release -nologo -v q -clp:ErrorsOnly --disable-build-servers
         done
     ) 9>"$ROOT/build/.build.lock"
 }
