@@ -85,10 +85,10 @@ public class BlogInstallTests : IClassFixture<FreshBlogSite>
 
         p = await b.Submit("/Install/step3.aspx", site.Database("wrong"));
         Assert.Equal(new[] { "数据库连接失败" }, p.Alerts);
-        Assert.Contains("<DbName></DbName>", File.ReadAllText(site.SiteFile("/Mimero.config")));
+        Assert.Contains("<DbName></DbName>", site.ReadSiteFile("/Mimero.config"));
         p = await b.Submit("/Install/step3.aspx", site.Database("mimero"));
         Assert.EndsWith("/Install/step4.aspx", p.Url.AbsolutePath);
-        Assert.Contains($"<DbHostIP>127.0.0.1,{site.SqlPort}</DbHostIP>", File.ReadAllText(site.SiteFile("/Mimero.config")));
+        Assert.Contains($"<DbHostIP>127.0.0.1,{site.SqlPort}</DbHostIP>", site.ReadSiteFile("/Mimero.config"));
 
         p = await b.Submit("/Install/step4.aspx", new[] { ("Email", "owner@example.com"), ("Password1", "owner1"), ("Password2", "owner1"), ("CheckBox1", "on") });
         Assert.Contains("SetPorgressBar('10','正在创建数据库结构')", p.Html);
@@ -299,7 +299,7 @@ public class BlogTests : IClassFixture<BlogSite>
         Assert.Contains($">t{n}.html</a>", (await b.Get("/admin/Diary/TemplateShow.aspx")).Html);
         Assert.Equal("<b>{blog:name}</b>", (await b.Get($"/admin/Diary/TemplateModify.aspx?TemplateFile=t{n}.html")).Value("TemplateContent"));
         await b.Submit($"/admin/Diary/TemplateModify.aspx?TemplateFile=t{n}.html", new[] { ("TemplateName", $"u{n}.html"), ("TemplateContent", "<i>改</i>") });
-        Assert.Equal("<i>改</i>", File.ReadAllText(site.SiteFile($"/Template/u{n}.html")));
+        Assert.Equal("<i>改</i>", site.ReadSiteFile($"/Template/u{n}.html"));
         Assert.False(File.Exists(site.SiteFile($"/Template/t{n}.html")));
         await b.Get($"/admin/Diary/TemplateShow.aspx?delFile=u{n}.html");
         Page show = await b.Get("/admin/Diary/TemplateShow.aspx");
@@ -314,7 +314,7 @@ public class BlogTests : IClassFixture<BlogSite>
         string n = SiteFixture.Unique();
         string name = "博客" + n;
         Assert.Contains((await b.Submit("/admin/System/SConfig.aspx", new[] { ("BlogName", name), ("Keywords", "关键字"), ("Description", "描述") })).Alerts, a => a.Contains("系统设置更新成功"));
-        Assert.Contains($"<BlogName>{name}</BlogName>", File.ReadAllText(site.SiteFile("/xml/Config.xml")));
+        Assert.Contains($"<BlogName>{name}</BlogName>", site.ReadSiteFile("/xml/Config.xml"));
         Assert.Contains($"<h1>{name}</h1>", (await b.Get("/index.htm")).Html);
 
         int category = await site.AddCategory(b, "重建" + n, "again" + n);

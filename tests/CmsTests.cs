@@ -43,8 +43,6 @@ public class CmsSite : SiteFixture
     public static List<(int Id, string Url, string Title)> Articles(Page show) =>
         Regex.Matches(show.Html, @"name=""InfoID""[^>]*value=""(\d+)""[^\n]*\n<td class=""t_row"" ><a href=""([^""]*)""\s+target=""_blank"">(?:<font[^>]*>荐</font>&nbsp;)?([^<]*)</a>")
             .Select(m => (int.Parse(m.Groups[1].Value), m.Groups[2].Value, m.Groups[3].Value)).ToList();
-
-    public string ReadSiteFile(string path) => File.ReadAllText(SiteFile(path));
 }
 
 public class CmsTests : IClassFixture<CmsSite>

@@ -84,6 +84,8 @@ public abstract class SiteFixture : IAsyncLifetime
 
     public string SiteFile(string path) => Path.Combine(SiteDir, path.TrimStart('/'));
 
+    public string ReadSiteFile(string path) => File.ReadAllText(SiteFile(path));
+
     static int counter;
 
     /// <summary>A suffix that keeps the names a test creates apart from those of the other tests.</summary>

@@ -155,24 +155,18 @@ class TdsReader
             {
                 B(); int len = B();
                 if (len == 0) return null;
-                byte[] b = Take(len);
-                return len == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b);
+                return BitConverter.ToDouble(Take(len));
             }
             case 0x6F: // DATETIMN
             {
                 B(); int len = B();
                 if (len == 0) return null;
-                if (len == 4) { int days = U16(), minutes = U16(); return new DateTime(1900, 1, 1).AddDays(days).AddMinutes(minutes); }
                 int d = I32(), ticks = I32();
                 return new DateTime(1900, 1, 1).AddDays(d).AddTicks((long)Math.Round(ticks * (TimeSpan.TicksPerSecond / 300.0)));
             }
             case 0xE7: // NVARCHAR
-            case 0xEF: // NCHAR
-            case 0xA7: // VARCHAR
-            case 0xAF: // CHAR
             {
                 int max = U16(); Take(5);
-                Encoding enc = type == 0xE7 || type == 0xEF ? Encoding.Unicode : Encoding.Latin1;
                 byte[] raw;
                 if (max == 0xFFFF)
                 {
@@ -188,7 +182,7 @@ class TdsReader
                     if (len == 0xFFFF) return null;
                     raw = Take(len);
                 }
-                return enc.GetString(raw);
+                return Encoding.Unicode.GetString(raw);
             }
             default:
                 throw new NotSupportedException($"parameter type 0x{type:X2} is not supported");
