@@ -120,6 +120,7 @@ http {
     include /etc/nginx/mime.types;
     default_type application/octet-stream;
     access_log off;
+    charset utf-8;
     client_max_body_size 20m;
     client_body_temp_path $RUN/tmp/body;
     fastcgi_temp_path $RUN/tmp/fastcgi;
@@ -131,7 +132,10 @@ http {
         root $SITE;
         index index.html index.htm Default.aspx;
         location / { try_files \$uri \$uri/ @mono; }
-        location ~* \.(aspx|ashx|asmx|axd|config)$ { try_files /nonexistent @mono; }
+        # a page whose file is gone (the installer removes itself) is not found, as under IIS; handlers such as
+        # WebResource.axd have no file
+        location ~* \.(aspx|ashx|asmx)$ { if (!-f \$request_filename) { return 404; } try_files /nonexistent @mono; }
+        location ~* \.(axd|config)$ { try_files /nonexistent @mono; }
         location ^~ /bin/ { return 404; }
         location @mono {
             include /etc/nginx/fastcgi_params;

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -98,6 +99,7 @@ public class BlogInstallTests : IClassFixture<FreshBlogSite>
         Assert.False(Directory.Exists(site.SiteFile("/Install")));
         Assert.False(File.Exists(site.SiteFile("/bin/Mimero.Install.dll")));
         Assert.False(File.Exists(site.SiteFile("/Default.aspx")));
+        Assert.Equal(HttpStatusCode.NotFound, (await site.NewBrowser().Post("/Install/step3.aspx", site.Database("mimero"))).Status);
 
         Browser owner = await site.SignIn("owner@example.com", "owner1");
         Assert.Contains("默认分类", (await owner.Get("/admin/Diary/CategoryShow.aspx")).Html);

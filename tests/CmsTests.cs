@@ -289,19 +289,20 @@ public class CmsTests : IClassFixture<CmsSite>
     public async Task Labels_AddModifyDelete_AndFillTheirCustomTags()
     {
         Browser b = await site.SignIn();
-        Page p = await b.Submit("/admin/Info/LabelAdd.aspx", new[] { ("LabelName", "notice"), ("LabelContent", "公告：it's 初版") });
+        string name = "tip" + SiteFixture.Unique();
+        Page p = await b.Submit("/admin/Info/LabelAdd.aspx", new[] { ("LabelName", name), ("LabelContent", "提示：it's 初版") });
         Assert.Contains(p.Alerts, a => a.Contains("添加标签"));
         Assert.Equal("已经存在标签名称", (await b.Submit("/admin/Info/LabelAdd.aspx", new[] { ("LabelName", "notice"), ("LabelContent", "x") })).Text("Label1"));
 
         Page show = await b.Get("/admin/Info/LabelShow.aspx");
-        string id = Regex.Match(show.Html, @"value=""(\d+)""[^\n]*\n<td class=""t_row"">NO\.\d+</td>\n<td class=""t_row"">\{custom:notice\}").Groups[1].Value;
-        Assert.Equal("公告：it's 初版", (await b.Get($"/admin/Info/LabelModify.aspx?LabelID={id}")).Value("LabelContent"));
-        await b.Submit($"/admin/Info/LabelModify.aspx?LabelID={id}", new[] { ("LabelContent", "公告：it's 新版") });
+        string Id(string label) => Regex.Match(show.Html, @"value=""(\d+)""[^\n]*\n<td class=""t_row"">NO\.\d+</td>\n<td class=""t_row"">\{custom:" + label + @"\}").Groups[1].Value;
+        Assert.Equal("提示：it's 初版", (await b.Get($"/admin/Info/LabelModify.aspx?LabelID={Id(name)}")).Value("LabelContent"));
+        await b.Submit($"/admin/Info/LabelModify.aspx?LabelID={Id("notice")}", new[] { ("LabelContent", "公告：it's 新版") });
         await b.Get("/admin/Info/InfoIndex.aspx?create=1");
         Assert.Contains("<div class=\"notice\">公告：it's 新版</div>", (await b.Get("/index.html")).Html);
 
-        await b.Submit("/admin/Info/LabelShow.aspx", new[] { ("LabelID", id) });
-        Assert.DoesNotContain("{custom:notice}", (await b.Get("/admin/Info/LabelShow.aspx")).Html);
+        await b.Submit("/admin/Info/LabelShow.aspx", new[] { ("LabelID", Id(name)) });
+        Assert.DoesNotContain("{custom:" + name + "}", (await b.Get("/admin/Info/LabelShow.aspx")).Html);
     }
 
     [Fact]
@@ -324,22 +325,6 @@ public class CmsTests : IClassFixture<CmsSite>
         await admin.Get($"/admin/System/AdminShow.aspx?delID={id}");
         Assert.DoesNotContain(email, (await admin.Get("/admin/System/AdminShow.aspx")).Html);
         Assert.Equal("帐号不存在", (await site.NewBrowser().Submit("/admin/Default.aspx", new[] { ("Email", email), ("Password", "123456") })).Text("Label1"));
-    }
-
-    [Fact]
-    public async Task SiteSettings_AreSavedAndTheIndexRewritten()
-    {
-        Browser b = await site.SignIn();
-        string name = "站点" + SiteFixture.Unique();
-        await site.AddColumn(b, "设置" + name, "set" + name.Substring(2)); // the index lists the articles of the columns there are
-        Page p = await b.Submit("/admin/System/SConfig.aspx", new[] { ("SiteName", name), ("SiteKey", "关键字"), ("SiteDes", "站点描述"), ("IsAuto", "IsAuto1"), ("FileSuffix", ".html"), ("IndexTemplate", "/Template/index.html") });
-        Assert.Contains(p.Alerts, a => a.Contains("网站设置更新成功"));
-        Assert.Contains($"<SiteName>{name}</SiteName>", site.ReadSiteFile("/xml/Config.xml"));
-        Assert.Contains($"<h1>{name}</h1>", (await b.Get("/index.html")).Html);
-        p = await b.Get("/admin/System/SConfig.aspx");
-        Assert.Equal(name, p.Value("SiteName"));
-        Assert.Equal("IsAuto1", p.Value("IsAuto"));
-        Assert.Equal("/Template/index.html", p.Value("IndexTemplate"));
     }
 
     [Fact]
@@ -371,5 +356,30 @@ public class CmsTests : IClassFixture<CmsSite>
         await visitor.Get("/common/IndexUpdate.aspx");
         Assert.Contains("点击文章" + n, site.ReadSiteFile("/index.html"));
         Assert.True(DateTime.Now - DateTime.Parse(Regex.Match(File.ReadAllText(config), "<IndexTime>([^<]*)</IndexTime>").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) < TimeSpan.FromMinutes(5));
+    }
+}
+
+/// <summary>A CMS as it is first started, with only what its database script seeds.</summary>
+public class CmsFreshSiteTests : IClassFixture<CmsSite>
+{
+    readonly CmsSite site;
+    public CmsFreshSiteTests(CmsSite site) => this.site = site;
+
+    [Fact]
+    public async Task SiteSettings_AreSavedAndTheIndexRewritten()
+    {
+        Browser b = await site.SignIn();
+        string name = "站点" + SiteFixture.Unique();
+        Page p = await b.Submit("/admin/System/SConfig.aspx", new[] { ("SiteName", name), ("SiteKey", "关键字"), ("SiteDes", "站点描述"), ("IsAuto", "IsAuto1"), ("FileSuffix", ".html"), ("IndexTemplate", "/Template/index.html") });
+        Assert.Contains(p.Alerts, a => a.Contains("网站设置更新成功"));
+        Assert.Equal("text/html; charset=utf-8", p.ContentType);
+        Assert.Contains($"<SiteName>{name}</SiteName>", site.ReadSiteFile("/xml/Config.xml"));
+        string index = (await b.Get("/index.html")).Html;
+        Assert.Contains($"<h1>{name}</h1>", index);
+        Assert.DoesNotMatch(@"\{(mimero|info|column|site|custom):", index);
+        p = await b.Get("/admin/System/SConfig.aspx");
+        Assert.Equal(name, p.Value("SiteName"));
+        Assert.Equal("IsAuto1", p.Value("IsAuto"));
+        Assert.Equal("/Template/index.html", p.Value("IndexTemplate"));
     }
 }

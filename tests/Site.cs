@@ -133,8 +133,8 @@ public abstract class SiteFixture : IAsyncLifetime
 /// <summary>What the browser got back: the final address after redirects and the page.</summary>
 public record Page(HttpStatusCode Status, Uri Url, string Html, string ContentType, byte[] Body)
 {
-    /// <summary>The texts of the alert() calls the page runs, as the user reads them.</summary>
-    public List<string> Alerts => Regex.Matches(Html, @"alert\((['""])(.*?)\1\)", RegexOptions.Singleline).Select(m => Regex.Unescape(m.Groups[2].Value)).ToList();
+    /// <summary>The texts of the alert() calls the page runs, as the user reads them (a raw line break stops the script).</summary>
+    public List<string> Alerts => Regex.Matches(Html, @"alert\((['""])(.*?)\1\)").Select(m => Regex.Unescape(m.Groups[2].Value)).ToList();
 
     public string Text(string id) => WebUtility.HtmlDecode(Regex.Match(Html, $"id=\"{id}\"[^>]*>([^<]*)<").Groups[1].Value);
 
@@ -198,7 +198,7 @@ public class Browser
     {
         byte[] body = await response.Content.ReadAsByteArrayAsync();
         return new Page(response.StatusCode, response.RequestMessage.RequestUri, Encoding.UTF8.GetString(body),
-            response.Content.Headers.ContentType?.MediaType, body);
+            response.Content.Headers.ContentType?.ToString(), body);
     }
 
     /// <summary>The fields a browser sends for the page's form: inputs, checked boxes, text areas and selected options.</summary>

@@ -1,5 +1,5 @@
--- Mimero CMS: the tables the CMS reads and writes, and its first system account
--- (admin@example.com, password 123456, hashed as FFunction.MD5 does).
+-- Mimero CMS: the tables the CMS reads and writes, its first system account
+-- (admin@example.com, password 123456, hashed as FFunction.MD5 does), a first article column and the notice label.
 CREATE TABLE [Mimero_Admin] (
     [AdminID] int IDENTITY(1,1) PRIMARY KEY,
     [IsSystem] int NOT NULL DEFAULT 0,
@@ -67,3 +67,5 @@ CREATE TABLE [Mimero_Database] (
     [AddTime] datetime
 );
 INSERT INTO [Mimero_Admin]([IsSystem],[Email],[Password],[LoginIP],[LoginTime]) VALUES(1,'admin@example.com','F1F5O9X2BZD65UF3T7OEN5D6A7F8B9087A81D4DCA06C4910','','2026/01/01 00:00:00');
+INSERT INTO [Mimero_Column]([ParentID],[Depth],[OrderID],[ColumnType],[ColumnName],[ColumnDir],[ColumnTemplate],[InfoTemplate],[Keywords],[Description],[VisitURL]) VALUES(0,0,1,2,'新闻中心','news','/Template/list.html','/Template/info.html','新闻','网站新闻','/news/index.html');
+INSERT INTO [Mimero_Label]([LabelName],[LabelContent]) VALUES('notice','欢迎访问本站。');

@@ -23,7 +23,7 @@ namespace Mimero.CMS
                 }
                 else
                 {
-                    Response.Write("<script type=\"text/javascript\">alert(\"ET000000：\n对不起，安全验证码信息获取失败，请重新登录后台。\");window.location.href=\"Default.aspx\";</script>");
+                    Response.Write("<script type=\"text/javascript\">alert(\"ET000000：\\n对不起，安全验证码信息获取失败，请重新登录后台。\");window.location.href=\"Default.aspx\";</script>");
                     Response.End();
                 }
 
