@@ -184,6 +184,8 @@ public class CmsTests : IClassFixture<CmsSite>
 
         await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}&delID={articles[0].Id}");
         Assert.Equal(new[] { firstId }, CmsSite.Articles(await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}")).Select(a => a.Id));
+        // a second click on the same link finds nothing left to delete
+        Assert.Equal(new[] { firstId }, CmsSite.Articles(await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}&delID={articles[0].Id}")).Select(a => a.Id));
         Assert.DoesNotContain("第二篇" + n, (await b.Get($"/news{n}/index.html")).Html);
         await b.Submit($"/admin/Info/InfoShow.aspx?ColumnID={column}", new[] { ("InfoID", firstId.ToString()) });
         Assert.Empty(CmsSite.Articles(await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}")));
@@ -241,6 +243,7 @@ public class CmsTests : IClassFixture<CmsSite>
         string articleUrl = CmsSite.Articles(await b.Get($"/admin/Info/InfoShow.aspx?ColumnID={column}")).Last().Url;
         File.Delete(site.SiteFile(articleUrl));
         File.Delete(site.SiteFile($"/all{n}/index.html"));
+        await site.AddColumn(b, "空栏目" + n, "empty" + n);
 
         Page p = await b.Get("/admin/Info/InfoIndex.aspx?create=1");
         Assert.Contains("SetPorgressBar('100'", p.Html);
@@ -258,6 +261,7 @@ public class CmsTests : IClassFixture<CmsSite>
         Assert.Matches("<ul class=\"about\"><li><a href=\"[^\"]+\">全站乙" + n + "</a></li></ul>", article);
         foreach (string page in new[] { index, list, article })
             Assert.DoesNotMatch(@"\{(mimero|info|column|site):", page);
+        Assert.Contains("第1页/总1页", (await b.Get($"/empty{n}/index.html")).Html);
     }
 
     [Fact]
@@ -276,6 +280,9 @@ public class CmsTests : IClassFixture<CmsSite>
         await b.Submit($"/admin/Info/TemplateModify.aspx?TemplateFile=t{n}.html", new[] { ("TemplateName", $"u{n}.shtml"), ("TemplateContent", "<i>改</i>") });
         Assert.False(File.Exists(site.SiteFile($"/Template/t{n}.html")));
         Assert.Equal("<i>改</i>", site.ReadSiteFile($"/Template/u{n}.shtml"));
+        File.WriteAllText(site.SiteFile($"/Template/r{n}.txt"), "x");
+        Assert.Equal("模板名称错误", (await b.Submit($"/admin/Info/TemplateModify.aspx?TemplateFile=r{n}.txt", new[] { ("TemplateName", $"r{n}.txt"), ("TemplateContent", "y") })).Text("Label1"));
+        Assert.Equal("x", site.ReadSiteFile($"/Template/r{n}.txt"));
 
         Assert.Contains((await b.Get($"/admin/Info/TemplateShow.aspx?CopyFile=u{n}.shtml")).Alerts, a => a.Contains("模板复制成功"));
         Page show = await b.Get("/admin/Info/TemplateShow.aspx");

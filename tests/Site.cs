@@ -110,11 +110,22 @@ public abstract class SiteFixture : IAsyncLifetime
     /// <summary>The database backup job, the same pages in both sites: one backup a day, listed, downloaded and deleted.</summary>
     public async Task CheckDatabaseBackups(Browser b)
     {
+        // a backup that fails leaves no record behind, so it can be made once the folder is back
+        Directory.Move(SiteFile("/UploadFile/DataBase"), SiteFile("/UploadFile/DataBase.away"));
+        Assert.StartsWith("SF_D01<br/>", (await b.Get("/admin/System/SDatabase.aspx?backup=1")).Html);
+        Directory.Move(SiteFile("/UploadFile/DataBase.away"), SiteFile("/UploadFile/DataBase"));
         Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("创建数据库备份\"操作成功"));
         Assert.Contains((await b.Get("/admin/System/SDatabase.aspx?backup=1")).Alerts, a => a.Contains("已经存在有相同日期的备份"));
         Page show = await b.Get("/admin/System/SDatabase.aspx");
         string path = show.Matches(@"filePath=([^']+)'").Single();
+        Assert.Matches(@"^/UploadFile/DataBase/[^/]+\.bak$", path);
         Assert.Equal("SQLite format 3", Encoding.ASCII.GetString((await b.Get("/common/load.aspx?filePath=" + path)).Body, 0, 15));
+        // a range that runs past the end of the file is cut at its end
+        b.Headers.Range = new RangeHeaderValue(0, 1 << 30);
+        Task<Page> rest = b.Get("/common/load.aspx?filePath=" + path);
+        Assert.Same(rest, await Task.WhenAny(rest, Task.Delay(TimeSpan.FromSeconds(30))));
+        b.Headers.Range = null;
+        Assert.Equal(new FileInfo(SiteFile(path)).Length, (await rest).Body.Length);
         await b.Get("/admin/System/SDatabase.aspx?delID=" + show.Matches(@"delID=(\d+)").Single());
         Assert.Empty((await b.Get("/admin/System/SDatabase.aspx")).Matches(@"filePath=([^']+)'"));
         Assert.False(File.Exists(SiteFile(path)));

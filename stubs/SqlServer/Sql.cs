@@ -221,7 +221,6 @@ class Store
         if (s.Kind == StatementKind.Backup)
         {
             string path = s.Path.StartsWith("@") ? System.Convert.ToString(parameters.GetValueOrDefault(s.Path)) : s.Path;
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path)));
             if (File.Exists(path)) File.Delete(path);
             bool same = s.Database.Equals(db, StringComparison.OrdinalIgnoreCase);
             SqliteConnection source = same ? conn : Open(s.Database);

@@ -640,6 +640,8 @@ namespace Mimero.CMS
                 string[] sectionArray = section.Split(',');
                 int listnum = Convert.ToInt32(sectionArray[0].ToString());
                 returnInt = ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Info] WHERE [IsAudit]=1 and [ColumnID]=" + mColumnID, null) + listnum - 1) / listnum;
+                //没有信息的栏目也生成首页
+                if (returnInt < 1) returnInt = 1;
             }
             catch
             {
@@ -694,8 +696,10 @@ namespace Mimero.CMS
                 HtmlIndex();
                 FProgressBar.finishProgress(returnURL);
             }
-            catch
+            catch (Exception ex)
             {
+                HttpContext.Current.Response.Write("HB05<br/>" + ex.Message);
+                HttpContext.Current.Response.End();
             }
         }
         //------------------------------------------------------------------

@@ -414,7 +414,7 @@ namespace Mimero.CMS
             try
             {
                 string mDataBase = FFunction.XMLRead("/Mimero.config", "BaseConfig.DbName").ToString();
-                string mPath = "/UploadFile/DataBase/" + String.Format("{0:d}", DateTime.Now) + ".bak";
+                string mPath = "/UploadFile/DataBase/" + DateTime.Now.ToString("yyyy-MM-dd") + ".bak";
                 string strDatabaseBackup = "use master backup database [" + mDataBase + "] to disk='" + HttpContext.Current.Server.MapPath(mPath) + "'";
                 SqlDataReader dr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]='" + String.Format("{0:d}", DateTime.Now) + "'");
                 if (dr.Read())
@@ -423,9 +423,10 @@ namespace Mimero.CMS
                 }
                 else
                 {
-                    FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "insert into [Mimero_Database](DbName,DbPath,AddTime) values('" + String.Format("{0:d}", DateTime.Now) + "','" + mPath + "','" + DateTime.Now + "')");
                     SqlConnection.ClearAllPools();
                     FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, strDatabaseBackup);
+                    //备份成功后才记录
+                    FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "insert into [Mimero_Database](DbName,DbPath,AddTime) values('" + String.Format("{0:d}", DateTime.Now) + "','" + mPath + "','" + DateTime.Now + "')");
                 }
                 dr.Close();
                 dr.Dispose();

@@ -14,7 +14,9 @@ namespace Mimero.CMS
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            string sViewFilePath = Server.MapPath(Request["filePath"].ToString());
+            string sViewFilePath = Path.GetFullPath(Server.MapPath(Request["filePath"].ToString()));
+            //只允许下载数据库备份目录中的文件
+            if (!sViewFilePath.StartsWith(Server.MapPath("/UploadFile/DataBase") + Path.DirectorySeparatorChar)) { Response.StatusCode = 403; Response.End(); }
             Server.ScriptTimeout = 30000000;
             Stream iStream = null;
             //缓冲区
@@ -37,6 +39,8 @@ namespace Mimero.CMS
                         startBytes = long.Parse(range.Substring(0, range.IndexOf('-')));
                     if (!range.EndsWith("-"))
                         lastBytes = long.Parse(range.Substring(range.IndexOf('-') + 1));
+                    //结束位置不超过文件末尾
+                    if (lastBytes > fileInfo.Length - 1) lastBytes = fileInfo.Length - 1;
                 }
                 Response.AppendHeader("Content-Range", "bytes " + startBytes.ToString() + "-" + lastBytes.ToString() + "/" + fileInfo.Length.ToString());
                 Response.AppendHeader("Content-Length", (lastBytes - startBytes + 1).ToString());

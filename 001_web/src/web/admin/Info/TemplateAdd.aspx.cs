@@ -22,7 +22,7 @@ namespace Mimero.CMS
         protected void Button1_Click(object sender, EventArgs e)
         {
             String TemplateDir = "/Template/";
-            String TemplateFile = TemplateName.Text.ToString();
+            String TemplateFile = Path.GetFileName(TemplateName.Text.ToString());
             String Content = TemplateContent.Text.ToString();
             String strExtension = "";
             if (TemplateFile.LastIndexOf('.') < 0) { Label1.Text = "模板名称错误"; return; }

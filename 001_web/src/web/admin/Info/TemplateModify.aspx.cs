@@ -23,7 +23,7 @@ namespace Mimero.CMS
                 //获取要修改的模板
                 if (Request["TemplateFile"] != null)
                 {
-                    OldFile = Request["TemplateFile"].ToString();
+                    OldFile = Path.GetFileName(Request["TemplateFile"].ToString());
                     TemplateName.Text = OldFile;
                     TemplateContent.Text = FInfo.TemplateRead("/Template/" + OldFile);
                 }
@@ -36,13 +36,14 @@ namespace Mimero.CMS
             String OldFile = "";
             if (Request["TemplateFile"] != null)
             {
-                OldFile = Request["TemplateFile"].ToString();
+                OldFile = Path.GetFileName(Request["TemplateFile"].ToString());
             }
             String TemplateDir = "/Template/";
-            String NewFile = TemplateName.Text.ToString();
+            String NewFile = Path.GetFileName(TemplateName.Text.ToString());
             String Content = TemplateContent.Text.ToString();
             if (String.Compare(OldFile, NewFile) == 0)
             {
+                if (!NewFile.EndsWith(".html") && !NewFile.EndsWith(".htm") && !NewFile.EndsWith(".shtml")) { Label1.Text = "模板名称错误"; return; }
                 FInfo.TemplateAdd(TemplateDir, NewFile, Content);
                 Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板修改成功！\\n');window.location.href='TemplateShow.aspx';</script>");
             }

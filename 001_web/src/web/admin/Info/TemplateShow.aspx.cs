@@ -20,7 +20,7 @@ namespace Mimero.CMS
 
             if (Request["delFile"] != null)
             {
-                String DelFile = Request["delFile"].ToString();
+                String DelFile = System.IO.Path.GetFileName(Request["delFile"].ToString());
                 FFunction.FileDelete("/Template/" + DelFile);
                 Response.Redirect("TemplateShow.aspx");
             }
@@ -28,7 +28,7 @@ namespace Mimero.CMS
             if (Request["CopyFile"] != null)
             {
                 String CopyFile = "";
-                if (Request["CopyFile"] != null) { CopyFile = Request["CopyFile"].ToString(); }
+                if (Request["CopyFile"] != null) { CopyFile = System.IO.Path.GetFileName(Request["CopyFile"].ToString()); }
                 String TemplateDir = "";
                 String NewFile = "";
                 String Content = "";

@@ -36,7 +36,7 @@ namespace Mimero.CMS
             }
             if (Request["delID"] != null)
             {
-                int ColumnIDD = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null);
+                int ColumnIDD = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null));
                 FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null);
                 FHtml.HtmlColumn(ColumnIDD);
                 Response.Redirect("InfoShow.aspx?ColumnID=" + ColumnID + "&page=" + Pages);
@@ -53,7 +53,7 @@ namespace Mimero.CMS
             }
             if (Request["InfoID"] != null)
             {
-                int ColumnIDD = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null);
+                int ColumnIDD = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null));
                 FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null);
                 FHtml.HtmlColumn(ColumnIDD);
                 Response.Redirect("InfoShow.aspx?ColumnID=" + ColumnID + "&page=" + Pages);
@@ -72,6 +72,8 @@ namespace Mimero.CMS
                     list.Add(id.ToString());
                 }
             }
+            //没有有效编号时返回0，使in()仍是合法的SQL
+            if (list.Count == 0) list.Add("0");
             return string.Join(",", (string[])list.ToArray(typeof(string)));
         }
     }
