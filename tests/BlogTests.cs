@@ -104,6 +104,10 @@ public class BlogInstallTests : IClassFixture<FreshBlogSite>
         Browser owner = await site.SignIn("owner@example.com", "owner1");
         Assert.Contains("默认分类", (await owner.Get("/admin/Diary/CategoryShow.aspx")).Html);
         Assert.Contains("欢迎使用 Mimero Blog", (await owner.Get("/admin/Diary/DiaryShow.aspx")).Html);
+
+        // with no diary at all, every page is still written again
+        await owner.Get("/admin/Diary/DiaryShow.aspx?delID=" + BlogSite.Diaries(await owner.Get("/admin/Diary/DiaryShow.aspx")).Single().Id);
+        Assert.Contains("SetCompleted('SConfig.aspx')", (await owner.Get("/admin/System/SConfig.aspx?create=true")).Html);
     }
 }
 
@@ -281,7 +285,7 @@ public class BlogTests : IClassFixture<BlogSite>
         Assert.Equal("document.write(\"1\");", (await visitor.Get($"/common/Diary_ViewNum.aspx?ID={diary}&tj=true")).Html);
         Page code = await visitor.Get("/common/SecurityCode.aspx");
         Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString(code.Body, 0, 4));
-        Assert.Matches("^[a-z]{5}$", visitor.Cookie("vCode"));
+        Assert.Null(visitor.Cookie("vCode"));
 
         Page list = await b.Get("/admin/Diary/CommentShow.aspx");
         string id = Regex.Match(list.Html, $@"name=""CommentID""[^>]*value=""(\d+)""[^\n]*\n<td[^>]*><a[^>]*>话题{n}").Groups[1].Value;
@@ -303,6 +307,9 @@ public class BlogTests : IClassFixture<BlogSite>
         await b.Submit($"/admin/Diary/TemplateModify.aspx?TemplateFile=t{n}.html", new[] { ("TemplateName", $"u{n}.html"), ("TemplateContent", "<i>改</i>") });
         Assert.Equal("<i>改</i>", site.ReadSiteFile($"/Template/u{n}.html"));
         Assert.False(File.Exists(site.SiteFile($"/Template/t{n}.html")));
+        File.WriteAllText(site.SiteFile($"/Template/r{n}.txt"), "x");
+        Assert.Equal("模板名称错误", (await b.Submit($"/admin/Diary/TemplateModify.aspx?TemplateFile=r{n}.txt", new[] { ("TemplateName", $"r{n}.txt"), ("TemplateContent", "y") })).Text("Label1"));
+        Assert.Equal("x", site.ReadSiteFile($"/Template/r{n}.txt"));
         await b.Get($"/admin/Diary/TemplateShow.aspx?delFile=u{n}.html");
         Page show = await b.Get("/admin/Diary/TemplateShow.aspx");
         Assert.DoesNotContain($"u{n}.html", show.Html);

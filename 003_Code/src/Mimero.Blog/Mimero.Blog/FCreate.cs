@@ -988,6 +988,7 @@ namespace Mimero.Blog
                 FProgressBar.beginProgress();
                 int num_Length = 0; //计算生成网站的数量
                 int num_allLenth = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Diary]", (SqlParameter[])null);
+                if (num_allLenth < 1) num_allLenth = 1;
 
                 FProgressBar.setProgress((num_Length * 100 / num_allLenth).ToString(), "正在清空垃圾文件");
                 AllHtmlDelete();
@@ -1016,9 +1017,10 @@ namespace Mimero.Blog
                 HtmlIndex();
                 FProgressBar.finishProgress(returnURL);
             }
-            catch
+            catch (Exception e)
             {
-
+                HttpContext.Current.Response.Write("CH_D05<br/>" + e.Message);
+                HttpContext.Current.Response.End();
             }
         }
 

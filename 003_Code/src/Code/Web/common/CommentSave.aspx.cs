@@ -26,6 +26,10 @@ namespace Mimero.Blog {
 			if(Request["returnURL"]!=null){
 				returnURL=Request["returnURL"].ToString();
 			}
+			//只返回本站的页面
+			if(!returnURL.StartsWith("/")||returnURL.StartsWith("//")||returnURL.StartsWith("/\\")){
+				returnURL="/";
+			}
 			if(String.Compare("",Email,false)==0){
 				Response.Write("<script language='javascript'>alert('\\n邮件不能为空！\\n');window.location.href='javascript:history.go(-1)';</script>");
 				Response.End();
@@ -45,7 +49,7 @@ namespace Mimero.Blog {
 			FCreate.HtmlDiary(DiaryID);
 			
 			Random rd=new Random();
-			Response.Write("<script language='javascript'>alert('\\n谢谢您的评论\\n');window.location.href='"+returnURL+"?"+rd.Next().ToString()+"';</script>");
+			Response.Write("<script language='javascript'>alert('\\n谢谢您的评论\\n');window.location.href='"+HttpUtility.JavaScriptStringEncode(returnURL)+"?"+rd.Next().ToString()+"';</script>");
 			Response.End();
 		}
 	}

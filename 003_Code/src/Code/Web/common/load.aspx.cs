@@ -8,7 +8,8 @@ namespace Mimero.Blog
 	public partial class common_load : System.Web.UI.Page
 	{
 		protected void Page_Load(object sender,EventArgs e){		
-			string strFile=Server.MapPath(Request["filePath"].ToString());
+			string strFile=Path.GetFullPath(Server.MapPath(Request["filePath"].ToString()));
+			if(!strFile.StartsWith(Server.MapPath("/UploadFile/DataBase")+Path.DirectorySeparatorChar)){Response.StatusCode=403;Response.End();}
 			Server.ScriptTimeout=30000000;
 			Stream iStream=null;
 			Byte[] buffer=new Byte[10000];
@@ -26,6 +27,9 @@ namespace Mimero.Blog
 					}
 					if(!Range.EndsWith("-")){
 						p=long.Parse(Range.Substring(Range.IndexOf('-')+1));
+					}
+					if(p>MyFileInfo.Length-1){
+						p=MyFileInfo.Length-1;
 					}
 				}
 				Response.AppendHeader("Content-Range","bytes "+dataToRead.ToString()+"-"+p.ToString()+"/"+MyFileInfo.Length.ToString());

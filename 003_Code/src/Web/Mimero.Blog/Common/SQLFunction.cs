@@ -241,7 +241,7 @@ namespace Mimero.Blog
                 string strsql = "";
 
                 //获得实际物理路径
-                string strDbPath = "/UploadFile/DataBase/" + string.Format("{0:d}", DateTime.Now) + ".bak";
+                string strDbPath = "/UploadFile/DataBase/" + DateTime.Now.ToString("yyyy-MM-dd") + ".bak";
                 string strDiskPath = HttpContext.Current.Server.MapPath(strDbPath);
                 strsql = "use master backup database [" + strDbName.Replace("]", "]]") + "] to disk=@DiskPath";
 
@@ -254,11 +254,12 @@ namespace Mimero.Blog
                 }
                 else
                 {
-                    string sql = "insert into [Mimero_Database](DbName,DbPath,AddTime) values(@DbName,@DbPath,@AddTime)";
-                    FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, sql, new SqlParameter[] { Param("@DbName", string.Format("{0:d}", DateTime.Now)), Param("@DbPath", strDbPath), Param("@AddTime", DateTime.Now) });
-
                     SqlConnection.ClearAllPools();
                     FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, strsql, new SqlParameter[] { Param("@DiskPath", strDiskPath) });
+
+                    //备份成功后才记录
+                    string sql = "insert into [Mimero_Database](DbName,DbPath,AddTime) values(@DbName,@DbPath,@AddTime)";
+                    FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, sql, new SqlParameter[] { Param("@DbName", string.Format("{0:d}", DateTime.Now)), Param("@DbPath", strDbPath), Param("@AddTime", DateTime.Now) });
                 }
                 sdr.Close();
                 sdr.Dispose();

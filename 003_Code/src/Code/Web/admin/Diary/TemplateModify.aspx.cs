@@ -10,7 +10,7 @@ namespace Mimero.Blog {
 			if(!IsPostBack){
 				String TemplateFile="";
 				if(Request["TemplateFile"]!=null){
-					TemplateFile=Request["TemplateFile"].ToString();
+					TemplateFile=System.IO.Path.GetFileName(Request["TemplateFile"].ToString());
 					TemplateName.Text=TemplateFile;
 					TemplateContent.Text=FDiary.TemplateRead("/Template/"+TemplateFile);
 				}
@@ -19,12 +19,16 @@ namespace Mimero.Blog {
 		protected void Button1_Click(object sender,EventArgs e){
 			String TemplateFile="";
 			if(Request["TemplateFile"]!=null){
-				TemplateFile=Request["TemplateFile"].ToString();
+				TemplateFile=System.IO.Path.GetFileName(Request["TemplateFile"].ToString());
 			}
 			String TemplatePath="/Template/";
-			String TemplateNameS=TemplateName.Text.ToString();
+			String TemplateNameS=System.IO.Path.GetFileName(TemplateName.Text.ToString());
 			String TemplateContentS=TemplateContent.Text.ToString();
 			if(String.Compare(TemplateFile,TemplateNameS)==0){
+				if(!TemplateNameS.EndsWith(".html")&&!TemplateNameS.EndsWith(".htm")&&!TemplateNameS.EndsWith(".shtml")){
+					Label1.Text="模板名称错误";
+					return;
+				}
 				FDiary.TemplateAdd(TemplatePath,TemplateNameS,TemplateContentS);
 				Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板修改成功！\\n');window.location.href='TemplateShow.aspx';</script>");
 			}else{

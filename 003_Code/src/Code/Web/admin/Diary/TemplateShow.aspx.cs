@@ -9,7 +9,7 @@ namespace Mimero.Blog {
 			FVersion.Copyright();
 			show_content.InnerHtml=FDiary.TemplateList();
 			if(Request["delFile"]!=null){
-				FFunction.FileDelete("/Template/"+Request["delFile"].ToString());
+				FFunction.FileDelete("/Template/"+System.IO.Path.GetFileName(Request["delFile"].ToString()));
 				Response.Redirect("TemplateShow.aspx");
 			}
 		}

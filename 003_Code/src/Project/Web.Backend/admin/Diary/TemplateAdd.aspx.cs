@@ -23,7 +23,7 @@ namespace Mimero.Blog
         {
             //设置模板路径
             string sTemplateFile = "/Template/";
-            string sTemplateName = TemplateName.Text.ToString();
+            string sTemplateName = Path.GetFileName(TemplateName.Text.ToString());
             string sTemplateContent = TemplateContent.Text.ToString();
             string sType = "";
 

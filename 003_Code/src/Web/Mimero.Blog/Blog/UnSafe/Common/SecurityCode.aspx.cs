@@ -39,10 +39,8 @@ namespace Mimero.Blog
         {
             if (checkCode.Trim() == "" || checkCode == null)
                 return;
-            HttpCookie xyCookie = new HttpCookie("vCode");
-            xyCookie.Value = checkCode;
-            xyCookie.Expires = System.DateTime.Now.AddDays(1);
-            HttpContext.Current.Response.Cookies.Add(xyCookie);
+            //验证码只保存在服务器端
+            Session["vCode"] = checkCode;
 
             Bitmap image = new Bitmap((int)Math.Ceiling(checkCode.Length * 14.0), 22);
 
