@@ -374,10 +374,10 @@ namespace Mimero.CMS
                 string[] arrsel = sectionarray[0].ToString().Split('|');
                 string replacestr = sectionarray[1].ToString();
                 string exportstr = sectionarray[2].ToString();
-                string returnstr = "";
+                string elsestr = "";
                 if (sectionarray.Length > 3)
                 {
-                    returnstr = sectionarray[3].ToString();
+                    elsestr = sectionarray[3].ToString();
                 }
                 if (Array.IndexOf(arrsel, replacestr) > -1)
                 {
@@ -385,7 +385,7 @@ namespace Mimero.CMS
                 }
                 else
                 {
-                    returnStr = returnstr;
+                    returnStr = elsestr;
                 }
             }
             catch (Exception ex)

@@ -35,9 +35,9 @@ namespace Mimero.CMS
             FVersion.Copyright();
             if (!IsPostBack)
             {
-                int ColumnID = FFunction.RequestIsNumber("InfoID");
+                int InfoID = FFunction.RequestIsNumber("InfoID");
 
-                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [InfoID]=" + ColumnID, (SqlParameter[])null);
+                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [InfoID]=" + InfoID, (SqlParameter[])null);
                 if (mSqlDataReader.Read())
                 {
                     string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + Convert.ToInt32(mSqlDataReader["ColumnID"].ToString()), (SqlParameter[])null);

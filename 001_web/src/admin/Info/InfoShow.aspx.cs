@@ -19,9 +19,9 @@ namespace Mimero.CMS
             
             if (!IsPostBack)
             {
-                string ColunmName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, null);
-                pLocation.InnerHtml = "当前位置：信息管理&nbsp;&gt;&gt;&nbsp;" + ColunmName;
-                pTitle.InnerHtml = ColunmName + "&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('InfoAdd.aspx?ColumnID=" + ColumnID + "');return false;\"><strong>+</strong>添加" + ColunmName + "</a>";
+                string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, null);
+                pLocation.InnerHtml = "当前位置：信息管理&nbsp;&gt;&gt;&nbsp;" + ColumnName;
+                pTitle.InnerHtml = ColumnName + "&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect('InfoAdd.aspx?ColumnID=" + ColumnID + "');return false;\"><strong>+</strong>添加" + ColumnName + "</a>";
             }
             int Pages = 1;
             if (Request["Page"] != null)
@@ -36,9 +36,9 @@ namespace Mimero.CMS
             }
             if (Request["delID"] != null)
             {
-                int ColumnIDD = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null));
+                int InfoColumnID = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null));
                 FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["delID"].ToString()) + ")", null);
-                FHtml.HtmlColumn(ColumnIDD);
+                FHtml.HtmlColumn(InfoColumnID);
                 Response.Redirect("InfoShow.aspx?ColumnID=" + ColumnID + "&page=" + Pages);
             }
         }
@@ -53,9 +53,9 @@ namespace Mimero.CMS
             }
             if (Request["InfoID"] != null)
             {
-                int ColumnIDD = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null));
+                int InfoColumnID = Convert.ToInt32(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select top 1 [ColumnID] from [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null));
                 FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Info] where [InfoID] in (" + SafeIdList(Request["InfoID"].ToString()) + ")", null);
-                FHtml.HtmlColumn(ColumnIDD);
+                FHtml.HtmlColumn(InfoColumnID);
                 Response.Redirect("InfoShow.aspx?ColumnID=" + ColumnID + "&page=" + Pages);
             }
         }
