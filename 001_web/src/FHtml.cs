@@ -803,7 +803,7 @@ namespace Mimero.CMS
                 string LeftPage = "";
                 PageURL = "";
 
-                int ShowPageNumberSet = System.Convert.ToInt32((CurrentPage + 9) / 10);
+                int ShowPageNumberSet = (CurrentPage + 9) / 10;
                 int h = ShowPageNumberSet * 10;
                 int t = h - 9;
 

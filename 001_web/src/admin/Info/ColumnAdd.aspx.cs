@@ -56,10 +56,10 @@ namespace Mimero.CMS
 
             if (ParentID != 0)
             {
-                Depth = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [Depth] from [Mimero_Column] where [ColumnID]=" + ParentID, (SqlParameter[])null) + 1;
+                Depth = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [Depth] from [Mimero_Column] where [ColumnID]=" + ParentID, null) + 1;
             }
 
-            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Column] where [ParentID]=" + ParentID + " and [ColumnName]=\'" + ColumnName + "\'", (SqlParameter[])null) > 0)
+            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Column] where [ParentID]=" + ParentID + " and [ColumnName]=\'" + ColumnName + "\'", null) > 0)
             {
                 Label1.Text = "栏目名称重复";
                 return;

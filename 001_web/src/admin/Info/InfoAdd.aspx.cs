@@ -36,11 +36,11 @@ namespace Mimero.CMS
             if (!IsPostBack)
             {
                 int ColumnID = FFunction.RequestIsNumber("ColumnID");
-                string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, (SqlParameter[])null);
+                string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, null);
 
                 this.pLocation.InnerHtml = "当前位置：信息管理&nbsp;&gt;&gt;&nbsp;" + ColumnName;
                 this.pTitle.InnerHtml = "添加" + ColumnName + "&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect(\'InfoShow.aspx?ColumnID=" + ColumnID + "\');return false;\">返回上一级▲</a>";
-                PubTime.Text = string.Format("{0:G}", Convert.ToDateTime(System.DateTime.Now));
+                PubTime.Text = string.Format("{0:G}", System.DateTime.Now);
             }
         }
         #endregion
@@ -88,7 +88,7 @@ namespace Mimero.CMS
 
             string mSQLCommand = "insert into [Mimero_Info]([ColumnID],[IsAudit],[Title],[InfoPic],[Intro],[Content],[Author],[CopyFrom],[IsElite],[TotalPoint],[PubTime],[AddTime],[Keywords],[Description]) values(" + ColumnID + "," + IsAudit + ",\'" + Title + "\',\'" + InfoPic + "\',\'" + Intro + "\',\'" + Content + "\',\'" + Author + "\',\'" + CopyFrom + "\',0,0,\'" + dtPubTime + "\',\'" + DateTime.Now + "\',\'" + Keywords + "\',\'" + Description + "\')";
 
-            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
 
             //判断是否自动生成HTML
             if (Convert.ToInt32(FFunction.XMLRead("/xml/Config.xml", "configuration.IsAuto")) == 1)

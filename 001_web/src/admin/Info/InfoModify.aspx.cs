@@ -37,10 +37,10 @@ namespace Mimero.CMS
             {
                 int InfoID = FFunction.RequestIsNumber("InfoID");
 
-                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [InfoID]=" + InfoID, (SqlParameter[])null);
+                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [InfoID]=" + InfoID, null);
                 if (mSqlDataReader.Read())
                 {
-                    string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + Convert.ToInt32(mSqlDataReader["ColumnID"].ToString()), (SqlParameter[])null);
+                    string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + Convert.ToInt32(mSqlDataReader["ColumnID"].ToString()), null);
 
                     pLocation.InnerHtml = "当前位置：信息管理&nbsp;&gt;&gt;&nbsp;" + ColumnName;
                     pTitle.InnerHtml = "修改" + ColumnName + "&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect(\'InfoShow.aspx?ColumnID=" + mSqlDataReader["ColumnID"].ToString() + "\');return false;\">返回上一级▲</a>";
@@ -69,7 +69,7 @@ namespace Mimero.CMS
         {
             int InfoID = FFunction.RequestIsNumber("InfoID");
 
-            int ColumnID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnID] from [Mimero_Info] where [InfoID]=" + InfoID, (SqlParameter[])null);
+            int ColumnID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnID] from [Mimero_Info] where [InfoID]=" + InfoID, null);
 
             int IsAudit = 1;
             string Title = FFunction.InputText(this.Title.Text.ToString());
@@ -115,7 +115,7 @@ namespace Mimero.CMS
 
             string mSQLCommand = "update  [Mimero_Info] set [IsAudit]=" + IsAudit + ",[Title]=\'" + Title + "\',[InfoPic]=\'" + sInfoPic + "\',[Intro]=\'" + Intro + "\',[Content]=\'" + Content + "\',[Author]=\'" + Author + "\',[CopyFrom]=\'" + CopyFrom + "\',[PubTime]=\'" + dtPubTime + "\',[Keywords]=\'" + Keywords + "\',[Description]=\'" + Description + "\' where [InfoID]=" + InfoID;
 
-            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
 
             //判断是否自动生成HTML
             if (Convert.ToInt32(FFunction.XMLRead("/xml/Config.xml", "configuration.IsAuto")) == 1)

@@ -31,12 +31,12 @@ namespace Mimero.CMS
             if (!IsPostBack)
             {
                 int ColumnID = FFunction.RequestIsNumber("ColumnID");
-                string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, (SqlParameter[])null);
+                string ColumnName = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [ColumnName] from [Mimero_Column] where [ColumnID]=" + ColumnID, null);
 
                 this.pLocation.InnerHtml = "当前位置：信息管理&nbsp;&gt;&gt;&nbsp;" + ColumnName;
                 this.pTitle.InnerHtml = ColumnName + "&nbsp;&nbsp;<a href=\"javascript:tGoto();\" onclick=\"javascript:tRedirect(\'InfoIndex.aspx\');return false;\">返回上一级▲</a>";
 
-                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [ColumnID]=" + ColumnID + " order by [InfoID] DESC", (SqlParameter[])null);
+                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Info] where [ColumnID]=" + ColumnID + " order by [InfoID] DESC", null);
                 if (mSqlDataReader.Read())
                 {
                     Title.Text = FFunction.OutputText(mSqlDataReader["Title"].ToString());
@@ -72,7 +72,7 @@ namespace Mimero.CMS
             {
                 string mSQLCommand = "insert into [Mimero_Info]([ColumnID],[Title],[Content],[PubTime],[AddTime],[Keywords],[Description]) values(" + ColumnID + ",\'" + Title + "\',\'" + Content + "\',\'" + DateTime.Now + "\',\'" + DateTime.Now + "\',\'" + Keywords + "\',\'" + Description + "\')";
 
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
 
                 Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，单页更新成功！\\n');window.location.href='InfoIndex.aspx';</script>");
             }
@@ -80,7 +80,7 @@ namespace Mimero.CMS
             {
                 string mSQLCommand = "update [Mimero_Info]  set [Title]=\'" + Title + "\',[Content]=\'" + Content + "\',[Keywords]=\'" + Keywords + "\',[Description]=\'" + Description + "\' where [InfoID]=" + InfoID;
 
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
                 FHtml.HtmlInfo(InfoID);
 
                 Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，单页更新成功！\\n');window.location.href='InfoIndex.aspx';</script>");

@@ -33,14 +33,14 @@ namespace Mimero.CMS
             string LabelName = FFunction.InputText(this.LabelName.Text.ToString());
             string LabelContent = FFunction.InputText(this.LabelContent.Text.ToString());
 
-            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Label] where  [LabelName]=\'" + LabelName + "\'", (SqlParameter[])null) > 0)
+            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Label] where  [LabelName]=\'" + LabelName + "\'", null) > 0)
             {
                 Label1.Text = "已经存在标签名称";
                 return;
             }
 
             string mSQLCommand = "insert into [Mimero_Label](LabelName,LabelContent) values(\'" + LabelName + "\',\'" + LabelContent + "\')";
-            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
 
             Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，\"添加标签\"操作成功！\\n');window.location.href='LabelShow.aspx';</script>");
         }

@@ -27,7 +27,7 @@ namespace Mimero.CMS
             if (!IsPostBack)
             {
                 int LabelID = FFunction.RequestIsNumber("LabelID");
-                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Label] where [LabelID]=" + LabelID, (SqlParameter[])null);
+                SqlDataReader mSqlDataReader = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Label] where [LabelID]=" + LabelID, null);
 
                 if (mSqlDataReader.Read())
                 {
@@ -48,14 +48,14 @@ namespace Mimero.CMS
             string LabelName = FFunction.InputText(this.LabelName.Text.ToString());
             string LabelContent = FFunction.InputText(this.LabelContent.Text.ToString());
 
-            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Label] where  [LabelName]=\'" + LabelName + "\' and [LabelID]<>" + LabelID, (SqlParameter[])null) > 0)
+            if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Label] where  [LabelName]=\'" + LabelName + "\' and [LabelID]<>" + LabelID, null) > 0)
             {
                 Label1.Text = "已经存在标签名称";
                 return;
             }
 
             string mSQLCommand = "update [Mimero_Label] set LabelName=\'" + LabelName + "\',LabelContent=\'" + LabelContent + "\' where [LabelID]=" + LabelID;
-            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, (SqlParameter[])null);
+            FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, mSQLCommand, null);
 
             Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n恭喜您，\"修改标签\"操作成功！\\n');window.location.href='LabelShow.aspx';</script>");
         }

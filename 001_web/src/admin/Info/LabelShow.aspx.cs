@@ -32,7 +32,7 @@ namespace Mimero.CMS
 
             if (Request["delID"] != null)
             {
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from [Mimero_Label] where [LabelID] in (" + ToIdList(Request["delID"].ToString()) + ")", (SqlParameter[])null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from [Mimero_Label] where [LabelID] in (" + ToIdList(Request["delID"].ToString()) + ")", null);
                 Response.Redirect("LabelShow.aspx?page=" + Page);
             }
         }
@@ -49,7 +49,7 @@ namespace Mimero.CMS
 
             if (Request["LabelID"] != null)
             {
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from [Mimero_Label] where [LabelID] in (" + ToIdList(Request["LabelID"].ToString()) + ")", (SqlParameter[])null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from [Mimero_Label] where [LabelID] in (" + ToIdList(Request["LabelID"].ToString()) + ")", null);
                 Response.Redirect("LabelShow.aspx?page=" + Page);
             }
         }
