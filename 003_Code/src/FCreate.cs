@@ -629,7 +629,7 @@ namespace Mimero.Blog
 
                 strParameter = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 13).Trim();
                 string[] Parameter = strParameter.Split(',');
-                string[] Menges = Parameter[0].ToString().Split('|');
+                string[] Options = Parameter[0].ToString().Split('|');
                 string Value = Parameter[1].ToString();
                 string Output = Parameter[2].ToString();
                 string OutputNot = "";
@@ -638,7 +638,7 @@ namespace Mimero.Blog
                     OutputNot = Parameter[3].ToString();
                 }
 
-                if (Array.IndexOf(Menges, Value) > -1)
+                if (Array.IndexOf(Options, Value) > -1)
                 {
                     returnString = Output;
                 }

@@ -17,7 +17,7 @@ namespace Mimero.Blog
         /// </returns>       
         public static int LoginFailNum(string mEmail)
         {
-            int x = 0;
+            int failNum = 0;
             //数据库检测
             try
             {
@@ -36,7 +36,7 @@ namespace Mimero.Blog
                     }
                     else
                     {
-                        x = Convert.ToInt32(sdr["FailNum"].ToString());
+                        failNum = Convert.ToInt32(sdr["FailNum"].ToString());
                     }
                 }
                 else
@@ -52,7 +52,7 @@ namespace Mimero.Blog
                 HttpContext.Current.Response.Write("SF_A01<br/>" + msg.Message);
                 HttpContext.Current.Response.End();
             }
-            return x;
+            return failNum;
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Mimero.Blog
         ///        
         public static bool DatabaseBackup()
         {
-            bool b = true;
+            bool succeed = true;
             try
             {
                 //获取数据库名
@@ -250,7 +250,7 @@ namespace Mimero.Blog
                 SqlDataReader sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]=@DbName", new SqlParameter[] { Param("@DbName", string.Format("{0:d}", DateTime.Now)) });
                 if (sdr.Read())
                 {
-                    b = false;
+                    succeed = false;
                 }
                 else
                 {
@@ -268,10 +268,10 @@ namespace Mimero.Blog
             {
                 HttpContext.Current.Response.Write("SF_D01<br/>" + msg.Message);
                 HttpContext.Current.Response.End();
-                b = false;
+                succeed = false;
             }
 
-            return b;
+            return succeed;
         }
 
         /// <summary>

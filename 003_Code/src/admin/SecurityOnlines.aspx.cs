@@ -45,8 +45,8 @@ public partial class admin_SecurityOnlines : System.Web.UI.Page
         }
         else
         {
-            int minutes = Math.Abs(FFunction.TimeDiffer(System.DateTime.Now, (DateTime)r["UpdateTime"]));
-            if (minutes > 3155)
+            int seconds = Math.Abs(FFunction.TimeDiffer(System.DateTime.Now, (DateTime)r["UpdateTime"]));
+            if (seconds > 3155)
                 Response.Write("20004");
         }
         r.Close();

@@ -17,31 +17,31 @@ namespace Mimero.Blog
 			try{
 				Response.ClearContent();
 				Response.ClearHeaders();
-				long dataToRead=0;
-				long p=MyFileInfo.Length-1;
+				long startBytes=0;
+				long lastBytes=MyFileInfo.Length-1;
 				if (Request.Headers["Range"]!=null){
 					Response.StatusCode=206;
 					string Range=Request.Headers["Range"].Replace("bytes=","");
 					if(!Range.StartsWith("-")){
-						dataToRead=long.Parse(Range.Substring(0,Range.IndexOf('-')));
+						startBytes=long.Parse(Range.Substring(0,Range.IndexOf('-')));
 					}
 					if(!Range.EndsWith("-")){
-						p=long.Parse(Range.Substring(Range.IndexOf('-')+1));
+						lastBytes=long.Parse(Range.Substring(Range.IndexOf('-')+1));
 					}
-					if(p>MyFileInfo.Length-1){
-						p=MyFileInfo.Length-1;
+					if(lastBytes>MyFileInfo.Length-1){
+						lastBytes=MyFileInfo.Length-1;
 					}
 				}
-				Response.AppendHeader("Content-Range","bytes "+dataToRead.ToString()+"-"+p.ToString()+"/"+MyFileInfo.Length.ToString());
-				Response.AppendHeader("Content-Length",(p-dataToRead+1).ToString());
+				Response.AppendHeader("Content-Range","bytes "+startBytes.ToString()+"-"+lastBytes.ToString()+"/"+MyFileInfo.Length.ToString());
+				Response.AppendHeader("Content-Length",(lastBytes-startBytes+1).ToString());
 				Response.AddFileDependency(strFile);
 				Response.Cache.SetCacheability(HttpCacheability.Public);
 				Response.Cache.SetETagFromFileDependencies();
 				Response.Cache.SetLastModifiedFromFileDependencies();
 				Response.AppendHeader("Content-Disposition","attachment;filename="+HttpUtility.UrlEncode(Request.ContentEncoding.GetBytes(MyFileInfo.Name)));
 				iStream=new FileStream(strFile,FileMode.Open,FileAccess.Read,FileShare.Read);
-				iStream.Position=dataToRead;
-				long length =p-dataToRead+1;
+				iStream.Position=startBytes;
+				long length =lastBytes-startBytes+1;
 				while(length>0){
 					if(Response.IsClientConnected){
 						int lengthRead;

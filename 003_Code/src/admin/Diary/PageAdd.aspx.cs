@@ -21,13 +21,13 @@ namespace Mimero.Blog {
 			if(String.Compare(HtmlDirS.Substring(HtmlDirS.Length-1,1),"/")!=0){
 				HtmlDirS=HtmlDirS+"/";
 			}
-			String Temp="";
+			String FileType="";
 			if(HtmlFileS.LastIndexOf('.')<0){
 				Label1.Text="文件名称错误";
 				return;
 			}
-			Temp=HtmlFileS.Substring(HtmlFileS.LastIndexOf('.')+1,HtmlFileS.Length-HtmlFileS.LastIndexOf('.')-1);
-			if(String.Compare(Temp,"htm")==0){
+			FileType=HtmlFileS.Substring(HtmlFileS.LastIndexOf('.')+1,HtmlFileS.Length-HtmlFileS.LastIndexOf('.')-1);
+			if(String.Compare(FileType,"htm")==0){
 				if(((int)(FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString,CommandType.Text,"select count(*) from [Mimero_Page] where  [HtmlDir]=@HtmlDir and [HtmlFile]=@HtmlFile",new SqlParameter[]{new SqlParameter("@HtmlDir",HtmlDirS),new SqlParameter("@HtmlFile",HtmlFileS)})))>0){
 					Label1.Text="生成连接重复："+HtmlDirS+HtmlFileS+"";
 					return;

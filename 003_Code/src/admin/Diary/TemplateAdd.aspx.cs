@@ -22,7 +22,7 @@ namespace Mimero.Blog
         protected void Button1_Click(object sender, EventArgs e)
         {
             //设置模板路径
-            string sTemplateFile = "/Template/";
+            string sTemplatePath = "/Template/";
             string sTemplateName = Path.GetFileName(TemplateName.Text.ToString());
             string sTemplateContent = TemplateContent.Text.ToString();
             string sType = "";
@@ -33,7 +33,7 @@ namespace Mimero.Blog
                 return;
             }
             //检查模板是否存在
-            if (File.Exists(Server.MapPath(sTemplateFile + sTemplateName)) == true)
+            if (File.Exists(Server.MapPath(sTemplatePath + sTemplateName)) == true)
             {
                 Label1.Text = "模板名称已经存在";
                 return;
@@ -42,7 +42,7 @@ namespace Mimero.Blog
             sType = sTemplateName.Substring(sTemplateName.LastIndexOf('.') + 1, sTemplateName.Length - sTemplateName.LastIndexOf('.') - 1);
             if (string.Compare(sType, "html") == 0)
             {
-                FDiary.TemplateAdd(sTemplateFile, sTemplateName, sTemplateContent);
+                FDiary.TemplateAdd(sTemplatePath, sTemplateName, sTemplateContent);
                 Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板添加成功！\\n');window.location.href='TemplateShow.aspx';</script>");
             }
             else

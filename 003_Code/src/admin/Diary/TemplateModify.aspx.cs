@@ -32,7 +32,7 @@ namespace Mimero.Blog {
 				FDiary.TemplateAdd(TemplatePath,TemplateNameS,TemplateContentS);
 				Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板修改成功！\\n');window.location.href='TemplateShow.aspx';</script>");
 			}else{
-				String iexName="";
+				String extName="";
 				if(TemplateNameS.LastIndexOf('.')<0){
 					Label1.Text="模板名称错误";
 					return;
@@ -41,8 +41,8 @@ namespace Mimero.Blog {
 					Label1.Text="模板名称已经存在";
 					return;
 				}
-				iexName=TemplateNameS.Substring(TemplateNameS.LastIndexOf('.')+1,TemplateNameS.Length-TemplateNameS.LastIndexOf('.')-1);
-				if(String.Compare(iexName,"html")==0){
+				extName=TemplateNameS.Substring(TemplateNameS.LastIndexOf('.')+1,TemplateNameS.Length-TemplateNameS.LastIndexOf('.')-1);
+				if(String.Compare(extName,"html")==0){
 					FDiary.TemplateAdd(TemplatePath,TemplateNameS,TemplateContentS);
 					FFunction.FileDelete(TemplatePath+TemplateFile);
 					Response.Write("<script language='javascript'>alert('\\n提示：\\n\\n模板修改成功！\\n');window.location.href='TemplateShow.aspx';</script>");
