@@ -68,7 +68,7 @@ namespace Mimero.Blog
             try
             {
                 string strPage = "";
-                int LoopEnd = Convert.ToInt32((CurrentPage + 9) / 10) * 10;
+                int LoopEnd = (CurrentPage + 9) / 10 * 10;
                 int LoopStart = LoopEnd - 9;
 
                 if (LoopStart < 1)
@@ -428,7 +428,7 @@ namespace Mimero.Blog
             {
                 string strWhere = "";
                 List<SqlParameter> tagParameters = new List<SqlParameter>();
-                string strKeyTag = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [KeyTag] from [Mimero_Diary] where [DiaryID]=" + mDiaryID + "", (SqlParameter[])null);
+                string strKeyTag = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [KeyTag] from [Mimero_Diary] where [DiaryID]=" + mDiaryID + "", null);
                 strKeyTag = strKeyTag.Trim().Replace("，", ",");
                 if (string.Compare("", strKeyTag) != 0)
                 {
@@ -576,7 +576,7 @@ namespace Mimero.Blog
                 int num = FFunction.ExportNumber(Parameter[0].ToString(), 5);
                 strOut = TagStr.Substring(TagStr.IndexOf(")") + 2).Replace("{/blog:comment}", "");
 
-                if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Comment] where [DiaryID]=" + mDiaryID + "", (SqlParameter[])null) < 1)
+                if ((int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Comment] where [DiaryID]=" + mDiaryID + "", null) < 1)
                 {
                     returnString = returnString + CommentReplace();
                 }
@@ -671,7 +671,7 @@ namespace Mimero.Blog
 
             if (mDiaryID == 0)
             {
-                mDiaryID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [DiaryID] from [Mimero_Diary] where [MemberID]=" + memberID + " order by [DiaryID] DESC", (SqlParameter[])null);
+                mDiaryID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [DiaryID] from [Mimero_Diary] where [MemberID]=" + memberID + " order by [DiaryID] DESC", null);
             }
 
             string html = "";
@@ -682,7 +682,7 @@ namespace Mimero.Blog
 
             if (mSDR.Read())
             {
-                string CategoryDir = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [CategoryDir] from [Mimero_Category] where [CategoryID]=" + Convert.ToInt32(mSDR["CategoryID"].ToString()) + "", (SqlParameter[])null);
+                string CategoryDir = (string)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [CategoryDir] from [Mimero_Category] where [CategoryID]=" + Convert.ToInt32(mSDR["CategoryID"].ToString()) + "", null);
 
                 html = HtmlRead(TempURL);
                 htmlDir = "/" + CategoryDir + "/" + DateTime.Parse(mSDR["AddTime"].ToString()).Year + "/" + DateTime.Parse(mSDR["AddTime"].ToString()).Month + "/";
@@ -822,7 +822,7 @@ namespace Mimero.Blog
                 strParameter = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 11);
                 string[] Parameter = strParameter.Split(',');
                 int num = Convert.ToInt32(Parameter[0].ToString());
-                int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] WHERE  [CategoryID]=" + mCategoryID + "", (SqlParameter[])null);
+                int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] WHERE  [CategoryID]=" + mCategoryID + "", null);
                 returnNumber = (mCount + num - 1) / num;
             }
             catch
@@ -838,7 +838,7 @@ namespace Mimero.Blog
 
             if (mPageID == 0)
             {
-                mPageID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [PageID] from [Mimero_Page]  order by [PageID] DESC", (SqlParameter[])null);
+                mPageID = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select [PageID] from [Mimero_Page]  order by [PageID] DESC", null);
             }
 
             string html = "";
@@ -970,7 +970,7 @@ namespace Mimero.Blog
                 strParameter = TagStr.Substring(TagStr.IndexOf("(") + 1, TagStr.IndexOf(")") - 12);
                 string[] Parameter = strParameter.Split(',');
                 int num = Convert.ToInt32(Parameter[0].ToString());
-                int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] ", (SqlParameter[])null);
+                int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] ", null);
                 returnNumber = (mCount + num - 1) / num;
             }
             catch
@@ -987,7 +987,7 @@ namespace Mimero.Blog
             {
                 FProgressBar.beginProgress();
                 int num_Length = 0; //计算生成网站的数量
-                int num_allLenth = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Diary]", (SqlParameter[])null);
+                int num_allLenth = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "select count(*) from [Mimero_Diary]", null);
                 if (num_allLenth < 1) num_allLenth = 1;
 
                 FProgressBar.setProgress((num_Length * 100 / num_allLenth).ToString(), "正在清空垃圾文件");
@@ -1056,7 +1056,7 @@ namespace Mimero.Blog
             {
                 string strPage = "";
                 PageURL = "";
-                int LoopEnd = Convert.ToInt32((CurrentPage + 9) / 10) * 10;
+                int LoopEnd = (CurrentPage + 9) / 10 * 10;
                 int LoopStart = LoopEnd - 9;
 
                 if (LoopStart < 1)

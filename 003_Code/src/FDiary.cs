@@ -347,8 +347,7 @@ namespace Mimero.Blog
                 {
                     rt += "<tr onmouseover=\"bgColor='#fbf9d0';\" onmouseout=\"bgColor='#FFFFFF';\"  style=\"cursor:pointer;\">\n";
                     rt += "<td class=\"t_row\"><input name=\"CommentID\" type=\"checkbox\" id=\"CommentID\" value=\"" + objReader["CommentID"].ToString() + "\" onClick=\"javascript:chkRow(this);\" title=\"选择/不选\"></td>\n";
-                    string Istop = "";
-                    rt += "<td class=\"t_row\" ><a href=\"" + objReader["VisitURL"].ToString() + "\" target=\"_blank\">" + Istop + FFunction.OutputText(objReader["Title"].ToString()) + "</td>\n";
+                    rt += "<td class=\"t_row\" ><a href=\"" + objReader["VisitURL"].ToString() + "\" target=\"_blank\">" + FFunction.OutputText(objReader["Title"].ToString()) + "</td>\n";
                     rt += "<td class=\"t_row\" title=\"说：" + objReader["Content"].ToString() + "\">" + FFunction.OutputText(objReader["Nickname"].ToString()) + "</td>\n";
                     rt += "<td class=\"t_row\" >" + FFunction.OutputText(objReader["Email"].ToString()) + "</td>\n";
                     rt += "<td class=\"t_row\" >" + string.Format("{0:G}", Convert.ToDateTime(objReader["AddTime"].ToString())) + "</td>\n";

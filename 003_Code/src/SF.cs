@@ -21,18 +21,16 @@ namespace Mimero.Blog
             //数据库检测
             try
             {
-                string strConn = FSQLHelper.DbConnectionString;
                 string strsql = "select * from [Mimero_MFail] where [Email]=@Email and [LoginIP]=@LoginIP";
-                SqlDataReader sdr = FSQLHelper.ExecuteReader(strConn, CommandType.Text, strsql, new SqlParameter[] { Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
+                SqlDataReader sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, strsql, new SqlParameter[] { Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
                 if (sdr.Read())
                 {
                     //清空记录
                     int TS = FFunction.TimeDiffer(DateTime.Now, (DateTime)sdr["LoginTime"]);
                     if (TS > 6900)
                     {
-                        string strConn1 = FSQLHelper.DbConnectionString;
                         string strsql1 = "update [Mimero_MFail] set [LoginTime]=@LoginTime where [Email]=@Email and [LoginIP]=@LoginIP";
-                        FSQLHelper.ExecuteNonQuery(strConn1, CommandType.Text, strsql1, new SqlParameter[] { Param("@LoginTime", DateTime.Now), Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
+                        FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, strsql1, new SqlParameter[] { Param("@LoginTime", DateTime.Now), Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
                     }
                     else
                     {

@@ -14,12 +14,12 @@ public partial class admin_mainQuit : System.Web.UI.Page
     {
         if (Request.Cookies["Member"] != null)
         {
-            Response.Cookies["Member"].Expires = DateTime.Now.AddDays(-0);
+            Response.Cookies["Member"].Expires = DateTime.Now.AddDays(0);
         }
 
         if (Request.Cookies["SecurityID"] != null)
         {
-            Response.Cookies["SecurityID"].Expires = DateTime.Now.AddDays(-0);
+            Response.Cookies["SecurityID"].Expires = DateTime.Now.AddDays(0);
         }
 
         Response.Redirect("Default.aspx");
