@@ -135,98 +135,98 @@ namespace Mimero.Install
         }
         public static string SetupCheckStr()
         {
-            string aaa = "";
+            string result = "";
             try
             {
-                aaa = aaa + "<table cellSpacing='0' cellPadding='0' width='100%' align='center' border='0'  style='font-size:12px'>";
+                result = result + "<table cellSpacing='0' cellPadding='0' width='100%' align='center' border='0'  style='font-size:12px'>";
                 if (!FileCheck("/Mimero.config"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Mimero.config 不可写或没有放置正确!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Mimero.config 不可写或没有放置正确!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Mimero.config 验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Mimero.config 验证通过!</strong></td></tr>");
                 }
                 if (!FileCheck("/xml/Config.xml"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Config.xml 不可写或没有放置正确!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Config.xml 不可写或没有放置正确!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Config.xml 验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Config.xml 验证通过!</strong></td></tr>");
                 }
                 if (!FileCheck("/Web.config"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Web.config 不可写或没有放置正确!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Web.config 不可写或没有放置正确!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Web.config 验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Web.config 验证通过!</strong></td></tr>");
                 }
                 if (!FolderCheck("/"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;安装 目录没有写入和删除权限!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;安装 目录没有写入和删除权限!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 安装 目录权限验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 安装 目录权限验证通过!</strong></td></tr>");
                 }
 
                 if (!FolderCheck("/bin/"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;bin 目录没有写入和删除权限!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;bin 目录没有写入和删除权限!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 bin 目录权限验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 bin 目录权限验证通过!</strong></td></tr>");
                 }
                 if (!FolderCheck("/Install/"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Install 目录没有写入和删除权限!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Install 目录没有写入和删除权限!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Install 目录权限验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Install 目录权限验证通过!</strong></td></tr>");
                 }
                 if (!FolderCheck("/Template/"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Template 目录没有写入和删除权限!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;Template 目录没有写入和删除权限!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Template 目录权限验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 Template 目录权限验证通过!</strong></td></tr>");
                 }
                 if (!FolderCheck("/UploadFile/"))
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;UploadFile 目录没有写入和删除权限!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/error.gif' ></td><td  width='95%'><strong>&nbsp;UploadFile 目录没有写入和删除权限!</strong></td></tr>");
                 }
                 else
                 {
-                    aaa = aaa + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 UploadFile 目录权限验证通过!</strong></td></tr>");
+                    result = result + ("<tr style=\"height:25px\"><td  width='5%'><img src='images/ok.gif' ></td><td  width='95%'><strong>&nbsp;对 UploadFile 目录权限验证通过!</strong></td></tr>");
                 }
-                aaa = aaa + "</table>";
+                result = result + "</table>";
             }
             catch (Exception ex)
             {
                 System.Web.HttpContext.Current.Response.Write("[FI_A04]:<br/>" + ex.Message);
                 System.Web.HttpContext.Current.Response.End();
             }
-            return aaa;
+            return result;
 
         }
 
         public static void ExecuteSql(string mFilePath)
         {
-            string Sqlpath;
+            string SqlText;
             using (StreamReader sr = new StreamReader(System.Web.HttpContext.Current.Server.MapPath("/Install/sqlscript/" + mFilePath), System.Text.Encoding.UTF8))
             {
-                Sqlpath = sr.ReadToEnd();
+                SqlText = sr.ReadToEnd();
                 sr.Close();
                 sr.Dispose();
             }
             SqlConnection myconnection = new SqlConnection(System.Web.HttpContext.Current.Session["ConnectionString"].ToString());
             myconnection.Open();
-            SqlCommand mycommand = new SqlCommand(Sqlpath, myconnection);
+            SqlCommand mycommand = new SqlCommand(SqlText, myconnection);
             mycommand.ExecuteNonQuery();
             myconnection.Close();
             myconnection.Dispose();
