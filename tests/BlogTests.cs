@@ -255,6 +255,12 @@ public class BlogTests : IClassFixture<BlogSite>
 
         await b.Get($"/admin/Diary/PageShow.aspx?delID={id}");
         Assert.DoesNotContain($"about{n}", (await b.Get("/admin/Diary/PageShow.aspx")).Html);
+
+        // a page in the site's root folder is written again with the rest, and the site stays
+        await b.Submit("/admin/Diary/PageAdd.aspx", new[] { ("Title", "根" + n), ("Content", "<p>根</p>"), ("HtmlDir", "/"), ("HtmlFile", $"root{n}.htm") });
+        Assert.Contains("SetCompleted('SConfig.aspx')", (await b.Get("/admin/System/SConfig.aspx?create=true")).Html);
+        Assert.Contains("<h1>根" + n + "</h1>", (await b.Get($"/root{n}.htm")).Html);
+        Assert.True(File.Exists(site.SiteFile("/admin/Diary/PageShow.aspx")));
     }
 
     [Fact]

@@ -824,6 +824,8 @@ namespace Mimero.Blog
                 int num = Convert.ToInt32(Parameter[0].ToString());
                 int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] WHERE  [CategoryID]=" + mCategoryID + "", null);
                 returnNumber = (mCount + num - 1) / num;
+                //没有日志的分类也生成首页
+                if (returnNumber < 1) returnNumber = 1;
             }
             catch
             {
@@ -972,6 +974,8 @@ namespace Mimero.Blog
                 int num = Convert.ToInt32(Parameter[0].ToString());
                 int mCount = (int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString, CommandType.Text, "SELECT count(*) FROM [Mimero_Diary] ", null);
                 returnNumber = (mCount + num - 1) / num;
+                //没有日志时也生成首页
+                if (returnNumber < 1) returnNumber = 1;
             }
             catch
             {
@@ -1144,7 +1148,8 @@ namespace Mimero.Blog
                 {
                     try
                     {
-                        FFunction.FolderDelete(mSDR_Page["HtmlDir"].ToString());
+                        //网站根目录中的单页不删除整个目录
+                        if (mSDR_Page["HtmlDir"].ToString() != "/") FFunction.FolderDelete(mSDR_Page["HtmlDir"].ToString());
                     }
                     catch
                     {

@@ -391,8 +391,8 @@ namespace Mimero.Blog
                 while (objReader.Read())
                 {
                     FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "delete from  [Mimero_Comment] where [CommentID]=" + Convert.ToInt32(objReader["CommentID"].ToString()), null);
-                    FCreate.HtmlDiary(Convert.ToInt32(objReader["DiaryID"].ToString()));
                     FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update [Mimero_Diary] set [CommentNum]=[CommentNum]-1 where [DiaryID]=" + Convert.ToInt32(objReader["DiaryID"].ToString()), null);
+                    FCreate.HtmlDiary(Convert.ToInt32(objReader["DiaryID"].ToString()));
                 }
                 objReader.Close();
                 objReader.Dispose();

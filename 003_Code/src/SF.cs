@@ -18,18 +18,19 @@ namespace Mimero.Blog
         public static int LoginFailNum(string mEmail)
         {
             int failNum = 0;
+            SqlDataReader sdr = null;
             //数据库检测
             try
             {
                 string strsql = "select * from [Mimero_MFail] where [Email]=@Email and [LoginIP]=@LoginIP";
-                SqlDataReader sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, strsql, new SqlParameter[] { Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
+                sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, strsql, new SqlParameter[] { Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
                 if (sdr.Read())
                 {
                     //清空记录
                     int TS = FFunction.TimeDiffer(DateTime.Now, (DateTime)sdr["LoginTime"]);
                     if (TS > 6900)
                     {
-                        string strsql1 = "update [Mimero_MFail] set [LoginTime]=@LoginTime where [Email]=@Email and [LoginIP]=@LoginIP";
+                        string strsql1 = "update [Mimero_MFail] set [LoginTime]=@LoginTime,[FailNum]=0 where [Email]=@Email and [LoginIP]=@LoginIP";
                         FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, strsql1, new SqlParameter[] { Param("@LoginTime", DateTime.Now), Param("@Email", mEmail), Param("@LoginIP", FFunction.GetClientIP()) });
                     }
                     else
@@ -47,6 +48,7 @@ namespace Mimero.Blog
             }
             catch (Exception msg)
             {
+                if (sdr != null) sdr.Close();
                 HttpContext.Current.Response.Write("SF_A01<br/>" + msg.Message);
                 HttpContext.Current.Response.End();
             }
@@ -230,6 +232,7 @@ namespace Mimero.Blog
         public static bool DatabaseBackup()
         {
             bool succeed = true;
+            SqlDataReader sdr = null;
             try
             {
                 //获取数据库名
@@ -245,7 +248,7 @@ namespace Mimero.Blog
 
 
                 //防止连续备执行
-                SqlDataReader sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]=@DbName", new SqlParameter[] { Param("@DbName", string.Format("{0:d}", DateTime.Now)) });
+                sdr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]=@DbName", new SqlParameter[] { Param("@DbName", string.Format("{0:d}", DateTime.Now)) });
                 if (sdr.Read())
                 {
                     succeed = false;
@@ -264,6 +267,7 @@ namespace Mimero.Blog
             }
             catch (Exception msg)
             {
+                if (sdr != null) sdr.Close();
                 HttpContext.Current.Response.Write("SF_D01<br/>" + msg.Message);
                 HttpContext.Current.Response.End();
                 succeed = false;

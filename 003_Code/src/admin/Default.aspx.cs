@@ -51,6 +51,7 @@ public partial class admin_Default : System.Web.UI.Page
         else
         {
             FSystem.LoginSuccess(userEmail, CheckBox1.Checked);
+            r.Close();
             Response.Redirect("main.aspx?ID=" + FSystem.LoginSecurityID());
         }
 

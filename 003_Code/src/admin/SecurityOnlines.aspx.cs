@@ -41,6 +41,7 @@ public partial class admin_SecurityOnlines : System.Web.UI.Page
         if (!r.Read())
         {
             Response.Write("20003");
+            r.Close();
             Response.End();
         }
         else

@@ -14,7 +14,7 @@ namespace Mimero.Blog
 			if (Request["tj"]!=null){
 				viewNum=viewNum+1;
 				Response.Write("document.write(\""+viewNum+"\");");
-				FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString,CommandType.Text,"update [Mimero_Diary] set [ViewNum]="+viewNum+" where [DiaryID]="+DiaryID);
+				FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString,CommandType.Text,"update [Mimero_Diary] set [ViewNum]=[ViewNum]+1 where [DiaryID]="+DiaryID);
 			}else{
 				Response.Write("document.write(\""+viewNum+"\");");
 			}

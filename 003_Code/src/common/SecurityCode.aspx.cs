@@ -77,6 +77,8 @@ namespace Mimero.Blog
                 Response.ClearContent();
                 Response.ContentType = "image/Gif";
                 Response.BinaryWrite(ms.ToArray());
+                g.Dispose();
+                image.Dispose();
             }
             catch
             {

@@ -28,6 +28,11 @@ namespace Mimero.Blog
 					if(!Range.EndsWith("-")){
 						lastBytes=long.Parse(Range.Substring(Range.IndexOf('-')+1));
 					}
+					if(Range.StartsWith("-")){
+						//只取文件末尾的字节
+						startBytes=Math.Max(0,MyFileInfo.Length-lastBytes);
+						lastBytes=MyFileInfo.Length-1;
+					}
 					if(lastBytes>MyFileInfo.Length-1){
 						lastBytes=MyFileInfo.Length-1;
 					}

@@ -25,7 +25,7 @@ namespace Mimero.Blog {
 					DiaryPic="/UploadFile/DiaryFile/"+FFunction.GetDateName(FileUpload1.FileName);
 					FileUpload1.SaveAs(Server.MapPath(DiaryPic));
 					FileUpload1.Dispose();
-				}catch{}
+				}catch{DiaryPic="";}
 			}
 			MemberID=(int)FSQLHelper.ExecuteScalar(FSQLHelper.DbConnectionString,CommandType.Text,"select [MemberID] from [Mimero_Member] where [Email]=@Email",new SqlParameter[]{new SqlParameter("@Email",HttpContext.Current.Request.Cookies["Member"]["loginEmail"].ToString())});
             if (CategoryID==0){

@@ -48,6 +48,12 @@ namespace Mimero.Blog
             string sContent = FFunction.InputText(Content.Value.ToString());
             string sKeyTag = FFunction.InputText(KeyTag.Text.ToString());
             sIntro = FFunction.stringCut(FFunction.HTMLRemove(sContent), 180);
+            //判断是否存在分类
+            if (CategoryID == 0)
+            {
+                Response.Write("<script language='javascript'>alert('\\n请先增加日志分类！\\n');window.location.href='javascript:history.go(-1);';</script>");
+                return;
+            }
             if (FileUpload1.HasFile)
             {
                 //上传图片
@@ -61,17 +67,12 @@ namespace Mimero.Blog
                 }
                 catch
                 {
+                    sDiaryPic = sOldDiaryPic;
                 }
             }
             else
             {
                 sDiaryPic = sOldDiaryPic;
-            }
-            //判断是否存在分类
-            if (CategoryID == 0)
-            {
-                Response.Write("<script language='javascript'>alert('\\n请先增加日志分类！\\n');window.location.href='javascript:history.go(-1);';</script>");
-                return;
             }
             string sSQL = "update [Mimero_Diary] set [CategoryID]=" + CategoryID + ",[Title]=@Title,[DiaryPic]=@DiaryPic,[Intro]=@Intro,[Content]=@Content,[KeyTag]=@KeyTag where [DiaryID]=" + DiaryID + "";
             SqlParameter[] parms = new SqlParameter[] {

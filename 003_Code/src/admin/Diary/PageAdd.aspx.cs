@@ -15,6 +15,10 @@ namespace Mimero.Blog {
 			String ContentS=FFunction.InputText(Content.Value.ToString());
 			String HtmlDirS=FFunction.InputText(HtmlDir.Text.ToString());
 			String HtmlFileS=FFunction.InputText(HtmlFile.Text.ToString());
+			if(HtmlDirS==""){
+				Label1.Text="请输入生成目录";
+				return;
+			}
 			if(String.Compare(HtmlDirS.Substring(0,1),"/")!=0){
 				HtmlDirS="/"+HtmlDirS;
 			}

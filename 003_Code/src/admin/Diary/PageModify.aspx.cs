@@ -36,6 +36,7 @@ namespace Mimero.Blog
 
         protected void Button1_Click(object sender, EventArgs e)
         {
+            if (!Page.IsValid) return;
             int PageID = FFunction.RequestIsNumber("PageID");
             string sTitle = FFunction.InputText(Title.Text.ToString());
             string sContent = FFunction.InputText(Content.Value.ToString());
