@@ -16,15 +16,16 @@ namespace Mimero
         private static string ProgressRead()
         {
             string template;
+            System.IO.StreamReader sr = null;
             try
             {
-                System.IO.StreamReader sr = null;
                 sr = new System.IO.StreamReader(System.Web.HttpContext.Current.Server.MapPath("/common/ProgressBar.htm"), System.Text.Encoding.GetEncoding("utf-8"));
                 template = sr.ReadToEnd();
                 sr.Close();
             }
             catch
             {
+                if (sr != null) sr.Close();
                 template = "";
             }
             return template;
@@ -195,15 +196,16 @@ namespace Mimero.CMS
         public static int LoginFailNum(string mEmail)
         {
             int mReturnFailNum = 0;
+            SqlDataReader dr = null;
             try
             {
-                SqlDataReader dr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Fail] where [Email]=@Email and [LoginIP]=@LoginIP", new SqlParameter("@Email", mEmail ?? ""), new SqlParameter("@LoginIP", FFunction.GetClientIP() ?? ""));
+                dr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Fail] where [Email]=@Email and [LoginIP]=@LoginIP", new SqlParameter("@Email", mEmail ?? ""), new SqlParameter("@LoginIP", FFunction.GetClientIP() ?? ""));
                 if (dr.Read())
                 {
                     int mSecTO = FFunction.TimeDiffer(DateTime.Now, (DateTime)dr["LoginTime"]);
                     if (mSecTO > 6900)
                     {
-                        FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update [Mimero_Fail] set [LoginTime]='" + DateTime.Now + "' where [Email]=@Email and [LoginIP]=@LoginIP", new SqlParameter("@Email", mEmail ?? ""), new SqlParameter("@LoginIP", FFunction.GetClientIP() ?? ""));
+                        FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update [Mimero_Fail] set [LoginTime]='" + DateTime.Now + "',[FailNum]=0 where [Email]=@Email and [LoginIP]=@LoginIP", new SqlParameter("@Email", mEmail ?? ""), new SqlParameter("@LoginIP", FFunction.GetClientIP() ?? ""));
                     }
                     else
                     {
@@ -219,6 +221,7 @@ namespace Mimero.CMS
             }
             catch (Exception ex)
             {
+                if (dr != null) dr.Close();
                 HttpContext.Current.Response.Write("SF_A01<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
             }
@@ -411,12 +414,13 @@ namespace Mimero.CMS
         public static bool DatabaseBackup()
         {
             bool mReturn = true;
+            SqlDataReader dr = null;
             try
             {
                 string mDataBase = FFunction.XMLRead("/Mimero.config", "BaseConfig.DbName").ToString();
                 string mPath = "/UploadFile/DataBase/" + DateTime.Now.ToString("yyyy-MM-dd") + ".bak";
                 string strDatabaseBackup = "use master backup database [" + mDataBase + "] to disk='" + HttpContext.Current.Server.MapPath(mPath) + "'";
-                SqlDataReader dr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]='" + String.Format("{0:d}", DateTime.Now) + "'");
+                dr = FSQLHelper.ExecuteReader(FSQLHelper.DbConnectionString, CommandType.Text, "select * from [Mimero_Database] where [DbName]='" + String.Format("{0:d}", DateTime.Now) + "'");
                 if (dr.Read())
                 {
                     mReturn = false;
@@ -433,6 +437,7 @@ namespace Mimero.CMS
             }
             catch (Exception ex)
             {
+                if (dr != null) dr.Close();
                 HttpContext.Current.Response.Write("SF_D01<br/>" + ex.Message);
                 HttpContext.Current.Response.End();
                 mReturn = false;

@@ -42,6 +42,7 @@ namespace Mimero.CMS
                 else
                 {
                     FSystem.LoginSuccess(MyEmail, CheckBox1.Checked);
+                    dr.Close();
                     Response.Redirect("main.aspx?ID=" + FSystem.LoginSecurityID());
                 }
             }

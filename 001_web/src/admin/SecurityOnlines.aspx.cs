@@ -46,6 +46,7 @@ namespace Mimero.CMS
             else
             {
                 Response.Write("20003");
+                dr.Close();
                 Response.End();
             }
             dr.Close();

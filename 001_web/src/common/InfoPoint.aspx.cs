@@ -20,7 +20,7 @@ namespace Mimero.CMS
             {
                 TotalPoint = TotalPoint + 1;
                 Response.Write("document.write(\"" + TotalPoint + "\");");
-                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update [Mimero_Info] set [TotalPoint]=" + TotalPoint + " where [InfoID]=" + InfoID, null);
+                FSQLHelper.ExecuteNonQuery(FSQLHelper.DbConnectionString, CommandType.Text, "update [Mimero_Info] set [TotalPoint]=[TotalPoint]+1 where [InfoID]=" + InfoID, null);
             }
             else
             {

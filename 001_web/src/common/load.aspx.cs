@@ -39,6 +39,12 @@ namespace Mimero.CMS
                         startBytes = long.Parse(range.Substring(0, range.IndexOf('-')));
                     if (!range.EndsWith("-"))
                         lastBytes = long.Parse(range.Substring(range.IndexOf('-') + 1));
+                    //只取文件末尾的字节
+                    if (range.StartsWith("-"))
+                    {
+                        startBytes = Math.Max(0, fileInfo.Length - lastBytes);
+                        lastBytes = fileInfo.Length - 1;
+                    }
                     //结束位置不超过文件末尾
                     if (lastBytes > fileInfo.Length - 1) lastBytes = fileInfo.Length - 1;
                 }

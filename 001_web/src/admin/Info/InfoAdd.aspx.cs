@@ -83,6 +83,7 @@ namespace Mimero.CMS
                 }
                 catch
                 {
+                    InfoPic = "";
                 }
             }
 

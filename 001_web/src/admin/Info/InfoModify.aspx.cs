@@ -106,6 +106,7 @@ namespace Mimero.CMS
                 }
                 catch
                 {
+                    sInfoPic = OldInfoPic;
                 }
             }
             else
