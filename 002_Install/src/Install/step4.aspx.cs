@@ -15,6 +15,7 @@ namespace Mimero.Install
 
         protected void Button1_Click(object sender, System.EventArgs e)
         {
+            if (!Page.IsValid) return;
             FInstall.beginProgress();
             FInstall.setProgress("10", "正在创建数据库结构");
             FInstall.ExecuteSql("setup1.sql");
@@ -32,9 +33,15 @@ namespace Mimero.Install
             mycommand.Parameters.AddWithValue("@Password", Password);
             mycommand.Parameters.AddWithValue("@LoginIP", FInstall.GetClientIP() ?? "");
             mycommand.Parameters.AddWithValue("@LoginTime", System.DateTime.Now);
-            mycommand.ExecuteNonQuery();
-            myconnection.Close();
-            myconnection.Dispose();
+            try
+            {
+                mycommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                myconnection.Close();
+                myconnection.Dispose();
+            }
             if (CheckBox1.Checked)
             {
                 FInstall.setProgress("55", "正在创建测试栏目");
